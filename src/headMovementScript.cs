@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class headMovementScript : MonoBehaviour {
+	Vector3 defaultAcceleration;
+
+	void Start () {
+		// The device tilt at start becomes the rest position. z is negated in the same way as in
+		// Update so the two match.
+		defaultAcceleration=new Vector3(Input.acceleration.x,Input.acceleration.y,-1 * Input.acceleration.z);
+	}
+	void Update(){
+
+		Vector3 temp;
+
+		temp=new Vector3(Input.acceleration.x,Input.acceleration.y,-1 * Input.acceleration.z);
+
+		temp=temp - defaultAcceleration;
+
+
+
+		// Turns 60 degrees per unit of x offset, so an offset of 0.5 gives 30 degrees.
+		Quaternion headTurn=Quaternion.Euler(
+			temp.x * 60,
+			temp.x * 60,
+			temp.x * 60
+		);
+
+		// Using deltaTime as the factor eases the head toward the target instead of snapping to
+		// it.
+		transform.rotation=Quaternion.Slerp(transform.rotation,headTurn,Time.deltaTime);
+	}
+
+}
