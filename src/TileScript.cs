@@ -22,7 +22,7 @@ public class TileScript : MonoBehaviour
     private void OnTriggerExit(Collider other) {
         if(other.tag == "Player")
         {
-            TileManager.Instance.SpawnTile();
+            PathManager.Instance.SpawnTile();
             StartCoroutine(FallDown());
         }
 
@@ -38,13 +38,13 @@ public class TileScript : MonoBehaviour
         switch(gameObject.name)
         {
             case "LeftTile(Clone)":
-                TileManager.Instance.LeftTiles.Push(gameObject);
+                PathManager.Instance.LeftTiles.Push(gameObject);
                 // Made kinematic again before pooling so a reused tile does not drop at once.
                 gameObject.GetComponent<Rigidbody>().isKinematic = true;
                 gameObject.SetActive(false);
                 break;
             case "RightTile(Clone)":
-                TileManager.Instance.RightTiles.Push(gameObject);
+                PathManager.Instance.RightTiles.Push(gameObject);
                 gameObject.GetComponent<Rigidbody>().isKinematic = true;
                 gameObject.SetActive(false);
                 break;

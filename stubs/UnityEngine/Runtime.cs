@@ -1,0 +1,128 @@
+// Stand-ins for the game engine's Time, Application, Screen, Debug, Handheld, PlayerPrefs and
+// SceneManager (the engine is not on these machines): plain state the host drives.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		internal static float deltaTimeRaw;
+		internal static bool inFixedStep;
+		public static float time { get; internal set; }
+		public static float fixedTime { get; internal set; }
+		public static float deltaTime => inFixedStep ? fixedDeltaTime : deltaTimeRaw;
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float unscaledTime => realtimeSinceStartup;
+		public static float timeSinceLevelLoad => time;
+		internal static void Reset()
+		{
+			time = fixedTime = deltaTimeRaw = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; inFixedStep = false;
+		}
+	}
+
+	public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, WindowsEditor = 7, LinuxPlayer = 13 }
+
+	public static class Application
+	{
+		internal static string persistentDataPathValue = Path.Combine(Path.GetTempPath(), "game-data");
+		public static string persistentDataPath => persistentDataPathValue;
+		public static string dataPath => persistentDataPathValue;
+		public static int targetFrameRate { get; set; } = -1;
+		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static bool isMobilePlatform => true;
+		public static string version { get; set; } = "1.0";
+		public static int loadedLevel => SceneManagement.SceneManager.current;
+		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
+		public static void Quit() { Host.Quit = true; foreach (GameObject go in Engine.SceneObjects()) Engine.Send(go, "OnApplicationQuit", null); }
+		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
+		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1920;
+		public static int height { get; private set; } = 1080;
+		public static int sleepTimeout { get; set; }
+		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; }
+
+	public static class Debug
+	{
+		static void Write(string line, bool error)
+		{
+			Host.Log.Add(line);
+			if (error) Host.Errors.Add(line);
+			if (Host.Echo || error) Console.Error.WriteLine(line);
+		}
+		public static void Log(object message) { Write(message?.ToString() ?? "Null", false); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Write("Warning: " + message, false); }
+		public static void LogError(object message) { Write("Error: " + message, true); }
+		public static void LogException(Exception e) { Write("Exception: " + e, true); }
+	}
+
+	public static class Handheld
+	{
+		public static int vibrations { get; private set; }
+		public static void Vibrate() { vibrations++; }
+	}
+
+	/// <summary>The engine's own small key-value store, kept in memory.</summary>
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		public static void SetInt(string key, int value) { values[key] = value; }
+		public static void SetFloat(string key, float value) { values[key] = value; }
+		public static void SetString(string key, string value) { values[key] = value; }
+		public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+		public static bool HasKey(string key) { return values.ContainsKey(key); }
+		public static void DeleteKey(string key) { values.Remove(key); }
+		public static void DeleteAll() { values.Clear(); }
+		public static void Save() { }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public int buildIndex { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		internal static int current = -1;
+		public static Scene GetActiveScene()
+		{
+			return new Scene { buildIndex = current, name = current >= 0 && current < Host.sceneTable.Count ? Host.sceneTable[current].name : "" };
+		}
+		public static void LoadScene(int sceneBuildIndex)
+		{
+			if (sceneBuildIndex < 0 || sceneBuildIndex >= Host.sceneTable.Count)
+			{
+				Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded");
+				return;
+			}
+			Engine.pendingScene = sceneBuildIndex;
+		}
+		public static void LoadScene(string sceneName)
+		{
+			int index = Host.SceneIndex(sceneName);
+			if (index < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded");
+			else Engine.pendingScene = index;
+		}
+	}
+}
