@@ -225,6 +225,7 @@ namespace UnityEngine
 		public int blendShapeCount => blendShapeNames.Count;
 		public string GetBlendShapeName(int index) { return blendShapeNames[index]; }
 		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 	}
 
 	public class MeshFilter : Component
@@ -361,12 +362,13 @@ namespace UnityEngine
 	public class GUIStyle { }
 	public class GUISkin : Object { public GUIStyle textArea { get; set; } = new GUIStyle(); }
 
-	/// <summary>The immediate-mode GUI: nothing is drawn; buttons answer as not pressed.</summary>
+	/// <summary>The immediate-mode GUI: nothing is drawn.</summary>
 	public static class GUI
 	{
 		public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static bool RepeatButton(Rect position, string text) { return false; }
+		/// <summary>Held while a mouse or touch event of the host lies inside it.</summary>
+		public static bool RepeatButton(Rect position, string text) { return Event.current != null && Event.current.isMouse && position.Contains(Event.current.mousePosition); }
 		public static bool Button(Rect position, string text) { return false; }
 	}
 

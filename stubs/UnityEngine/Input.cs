@@ -61,6 +61,7 @@ namespace UnityEngine
 		public static Event current { get; set; }
 		public EventType type { get; set; }
 		public KeyCode keyCode { get; set; }
+		public Vector2 mousePosition { get; set; }
 		public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
 		public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp;
 	}

@@ -70,6 +70,7 @@ namespace UnityEngine.UI
 	public class Selectable : Behaviour
 	{
 		public bool interactable { get; set; } = true;
+		public bool IsInteractable() { return interactable && enabled; }
 		public Graphic targetGraphic { get; set; }
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 	}
@@ -122,6 +123,7 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current => Object.FindObjectOfType<EventSystem>();
 		public GameObject currentSelectedGameObject { get; private set; }
+		public int pixelDragThreshold { get; set; } = 10;
 		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
 		/// <summary>No UI is drawn, so no pointer is ever over a UI element.</summary>
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
