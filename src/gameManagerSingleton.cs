@@ -1620,6 +1620,27 @@ public class gameManagerSingleton : MonoBehaviour
 		{
 			SoomlaStore.Initialize(new CafeRacerAssets());
 		}
+
+		// Sign in with this device's id; the main menu opens once the cloud save is checked
+		PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = SystemInfo.deviceUniqueIdentifier, CreateAccount = true }, (result) =>
+		{
+			playfabPlayerId = result.PlayFabId;
+			playfabLoggedIn = true;
+			PlayFabCloudCompare();
+		}, (error) =>
+		{
+			playfabConnectionChecked = true;
+		});
+		StartCoroutine(LeavePrime());
+	}
+
+	private IEnumerator LeavePrime()
+	{
+		while(!playfabConnectionChecked)
+		{
+			yield return null;
+		}
+		SceneManager.LoadScene("MainMenu");
 	}
 	
 	private void Destroy()
@@ -1636,6 +1657,12 @@ public class gameManagerSingleton : MonoBehaviour
 		SoomlaStore.StopIabServiceInBg();
 	}
 	
+	// An early tester's distance counts toward the distance rewards.
+	public void AlphaTestersRewarder(float alphaDistance)
+	{
+		GamePlayerPrefs.SetFloat("TotalDistance", GamePlayerPrefs.GetFloat("TotalDistance", 0f) + alphaDistance);
+	}
+
 	public void CheckGlobalKmReward()
 	{
 		if(Mathf.FloorToInt (GamePlayerPrefs.GetFloat("TotalDistance", 0f)) > lastGlobalKmReward)
@@ -2379,6 +2406,11 @@ public class gameManagerSingleton : MonoBehaviour
 		}
 		
 		PixelDragCheck();
+
+		if(Application.loadedLevelName == "Prime" && Instance == this)
+		{
+			StartCoroutine(LeavePrime());
+		}
 
 		// Turn off rain if the level is not a game level
 		if(isRaining)

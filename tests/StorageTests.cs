@@ -12,7 +12,7 @@ public class StorageTests
 		GamePlayerPrefs.SetString("SteeringControlType", "SLIDE");
 		GamePlayerPrefs.SetString("LastDailyRewardDate", "");
 
-		Host.Reset(dir);
+		TestHost.Restart(dir);
 
 		Assert.Equal(5201314, GamePlayerPrefs.GetInt("Currency", 0));
 		Assert.Equal(0.3f, GamePlayerPrefs.GetFloat("MusicVolume", 1f));

@@ -365,6 +365,8 @@ namespace UnityEngine
 	/// <summary>The immediate-mode GUI: nothing is drawn.</summary>
 	public static class GUI
 	{
+		public static Color color { get; set; } = Color.white;
+		public static int depth { get; set; }
 		public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		/// <summary>Held while a mouse or touch event of the host lies inside it.</summary>

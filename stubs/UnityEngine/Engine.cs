@@ -23,6 +23,11 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			Building = false; pendingScene = null;
 		}
@@ -249,7 +254,7 @@ namespace UnityEngine
 		static void StartPending()
 		{
 			foreach (MonoBehaviour m in ActiveBehaviours())
-				if (m.awoken && !m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy)
+				if (m.awoken && !m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy && !destroyQueue.Any(d => d.obj == (object)m || d.obj == (object)m.gameObject))
 				{
 					m.started = true;
 					Call(m, "Start");
@@ -296,13 +301,14 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		internal static void LoadScene(int index)
+		/// <summary>Loads a scene; the first scene of a run gets no OnLevelWasLoaded, as in the engine.</summary>
+		internal static void LoadScene(int index, bool announce = true)
 		{
 			foreach (GameObject go in SceneObjects().Where(o => o.transform.parent == null && !o.keptOnLoad).ToList())
 				DestroyNow(go);
 			SceneManagement.SceneManager.current = index;
 			Build(Host.sceneTable[index].build);
-			foreach (MonoBehaviour m in ActiveBehaviours()) Call(m, "OnLevelWasLoaded", index, true);
+			if (announce) foreach (MonoBehaviour m in ActiveBehaviours()) Call(m, "OnLevelWasLoaded", index, true);
 		}
 
 		internal static void Build(Action build)

@@ -36,12 +36,17 @@ namespace UnityEngine
 
 		public static void AddScene(string name, Action build) { sceneTable.Add((name, build)); }
 		public static int SceneIndex(string name) { return sceneTable.FindIndex(s => s.name == name); }
-		public static void LoadFirstScene() { Engine.LoadScene(0); }
+		public static void LoadFirstScene() { Engine.LoadScene(0, false); }
 		public static void LoadScene(int index) { Engine.LoadScene(index); }
 		/// <summary>Creates objects outside a scene load: their Awake comes once build has set them up.</summary>
 		public static void Build(Action build) { Engine.Build(build); }
 		/// <summary>Makes an object an asset (a prefab): out of the scene, copied by Instantiate.</summary>
-		public static GameObject Prefab(GameObject go) { go.isAsset = true; return go; }
+		public static GameObject Prefab(GameObject go)
+		{
+			go.isAsset = true;
+			foreach (Transform t in go.transform.SelfAndDescendants()) Engine.objects.Remove(t.gameObject);
+			return go;
+		}
 
 		public static void Frame() { Engine.Frame(FrameTime); }
 		public static void Run(float seconds)

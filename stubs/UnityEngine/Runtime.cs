@@ -54,6 +54,20 @@ namespace UnityEngine
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
 
+	public static class SystemInfo
+	{
+		/// <summary>A stable id for this machine, as a device's id.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				uint h = 2166136261;
+				foreach (char c in Environment.MachineName + "/" + Environment.UserName) h = (h ^ c) * 16777619;
+				return h.ToString("x8");
+			}
+		}
+	}
+
 	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Debug

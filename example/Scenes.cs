@@ -1,0 +1,280 @@
+// The host's scene table and scene builders: each scene gets the fewest objects its scripts
+// look up (by name, tag, child index or field), with blank placeholders for art. Scenes are not
+// written as engine files; these builders play that part.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+	/// <summary>Build indices of the scenes the code loads; the riding levels take GAMELEVELS' indices.</summary>
+	public static string[] Names()
+	{
+		var names = new[] { "Prime", "Garage", "ShowRoom", "MainMenu", "AvatarConfiguration", "PaintShop", "PhotoStudio", "", "", "MotoPartsTest", "Serres", "", "", "", "", "", "", "" };
+		foreach (GAMELEVELS level in Enum.GetValues(typeof(GAMELEVELS))) names[(int)level] = level.ToString();
+		return names;
+	}
+
+	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
+	{
+		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop },
+	};
+
+	/// <summary>Sets the host's scene table; a scene with no builder loads empty.</summary>
+	public static void Install()
+	{
+		foreach (string name in Names()) Host.AddScene(name, builders.TryGetValue(name, out Action b) ? b : null);
+	}
+
+	// PRIME: the persistent game manager with what its fields reference =====================
+	public static readonly string[] BikeNames = { "Scrambler", "Roadster", "Tracker", "Bobber", "Racer" };
+	static readonly int[] bikePrices = { 2500, 6000, 12000, 25000, 60000 };
+
+	static void Prime()
+	{
+		var go = new GameObject("GameManager");
+		go.AddComponent<AudioSource>();
+		var gm = go.AddComponent<gameManagerSingleton>();
+		Under(go, "MusicContainer").AddComponent<AudioSource>();
+		GameObject fades = Under(go, "FPSandFadeContainer");
+		fades.AddComponent<fadeScript>().fadeOutTexture = new Texture2D(1, 1);
+		var red = fades.AddComponent<FadeScriptRed>();
+		red.fadeOutTexture = new Texture2D(1, 1);
+		red.enabled = false;
+		Under(go, "EventSystem").AddComponent<EventSystem>();
+
+		gm.gameVersion = "1.052";
+		gm.motorcycleList = BikeNames.Select((n, i) => Bike(n, i)).ToArray();
+		gm.presetMotorcycleColor = new[] { Color.red, Color.blue, Color.white, Color.black, Color.yellow };
+		gm.musicClips = new[] { new AudioClip { name = "Track A" }, new AudioClip { name = "Track B" } };
+		gm.loadingText = new[] { "Tilt to steer.", "Brake before the corner.", "Close calls score combos." };
+		gm.dailyRewardBackgroundColor = new[] { Color.grey, Color.green };
+		gm.dailyRewardForegroundColor = new[] { Color.white, Color.yellow };
+		Wire(gm);
+		Nest(gm, "SingleConfirmScreen", "SingleConfirmScreenTxt");
+		Nest(gm, "confirmScreen", "confirmText");
+		Nest(gm, "hintCanvas", "hintText");
+		Nest(gm, "vUCanvas", "vUText");
+		Nest(gm, "CloudSaveCanvas", "PlayfabIDCloudText");
+		Nest(gm, "dailyRewardsCanvas", "dailyRewardTvWaitingSignal");
+		Nest(gm, "DifficultyLevelsCanvas", "difficultyLevelPopup");
+		Nest(gm, "gameManagerScreen", "currencyText", "freeCurrencyGateway");
+		Nest(gm, "optionsScreen", "SteeringInputButtonText", "measuringUnitsText", "difficultyLevelText", "playfabIDOptionsText",
+			"mirrorToggle", "accelerateLockToggle", "musicToggle", "sfxToggle", "allowRec", "vibrationToggle", "gdprToggle",
+			"musicSlider", "sfxSlider", "gamepadConfigButton", "controllerImage");
+		Nest(gm, "GamepadBindingCanvas", "tAccelerate", "tBrake", "tLookLeft", "tLookRight", "tHorn", "tWheelie", "tPause");
+		Nest(gm, "currencyScreen", "fortyKCostText", "eightyKCostText", "threeHundrentKCostText", "sixFiftyHundrentKCostText",
+			"doubleCashCostText", "doubleCRButton", "doubleCRPurchaceButton", "hasDoubleCR", "restorePurchacesBundle");
+		Nest(gm, "freeCurrencyScreen", "videoButton", "freebieButton", "facebookButton", "twitterButton");
+		gm.dailyRewardsCanvas.enabled = gm.GdprCanvas.enabled = gm.GdprCanvas2.enabled = false;
+		Transform days = gm.dailyRewardsCanvas.transform;
+		gm.normalDailyRewardButton = Many<Button>(days, "Day{0}Reward", 7);
+		gm.doubleDailyRewardButton = Many<Button>(days, "Day{0}DoubleReward", 7);
+		gm.dailyRewardTick = Many<Image>(days, "Day{0}Tick", 7);
+		gm.dailyRewardBackground = Many<Image>(days, "Day{0}Background", 7);
+		gm.dailyRewardForeground = Many<Image>(days, "Day{0}Foreground", 7);
+		Under(gm.creditsScreen.gameObject, "CreditsRoll");
+		gm.creditsScreen.gameObject.AddComponent<creditsScript>().credits = gm.creditsScreen.transform.Find("CreditsRoll");
+	}
+
+	/// <summary>A bike prefab: child 0 the part categories with their variants, child 1 the
+	/// frame with the side stand, child 2 the four colour cubes.</summary>
+	static GameObject Bike(string name, int index)
+	{
+		var bike = new GameObject(name);
+		var stats = bike.AddComponent<motoStatsScript>();
+		stats.motoCompany = "Moto";
+		stats.motoName = name;
+		stats.motoPrice = bikePrices[index];
+		stats.accelPercentage = stats.topSpdPercentage = stats.sensPercentage = stats.brksPercentage = 40 + 10 * index;
+		stats.motoAcceleration = 3f + index;
+		stats.motoTopSpeed = 140f + 20f * index;
+		stats.motoSensitivity = 1.2f + 0.1f * index;
+		stats.motoBrakePower = 0.3f + 0.05f * index;
+		stats.motoOriginalMainColor = Color.red;
+		stats.motoOriginalSecColor = Color.white;
+		stats.motoOriginalDetailColor = Color.black;
+		stats.motoOriginalFrameColor = Color.grey;
+		GameObject parts = Under(bike, "Parts");
+		string[] categories = { "HandleBars", "Mirrors", "FrontLights", "Exhaust", "Instruments", "FrontFender", "RearFender", "SideCovers", "Seat", "Tank",
+			"Forks", "RearSuspension", "Shocks", "Brakes", "Tyres", "RearBrake", "Wheels", "Intake", "Motor", "RearLight" };
+		for (int c = 0; c < categories.Length; c++)
+		{
+			GameObject category = Under(parts, categories[c]);
+			string[] variants = { "Stock", "Sport", "Race" };
+			for (int v = 0; v < variants.Length; v++)
+			{
+				var info = Under(category, categories[c] + " " + variants[v]).AddComponent<BikePartInfo>();
+				info.partCategory = c;
+				info.partCompany = v == 0 ? "Moto" : "Speedline";
+				info.partName = variants[v] + " " + categories[c];
+				info.partDescription = variants[v] + " " + categories[c].ToLower() + " for the " + name + ".";
+				info.partPrice = 400 * v;
+				info.partLevel = v;
+				info.gameObject.AddComponent<MeshRenderer>();
+			}
+		}
+		stats.sideStand = Under(Under(bike, "Frame"), "SideStand");
+		stats.sideStand.AddComponent<MeshRenderer>();
+		GameObject cubes = Under(bike, "ColorCubes");
+		foreach (string cube in new[] { "Moto Color 1.Main", "Moto Color 2.Secondary", "Moto Color 3.Detail", "Moto Color 4.Frame" })
+			Under(cubes, cube).AddComponent<MeshRenderer>().sharedMaterial = new Material(cube);
+		return Host.Prefab(bike);
+	}
+
+	// MAIN MENU =============================================================================
+	static void MainMenu()
+	{
+		Wire(new GameObject("StartMenu").AddComponent<menuscript>());
+		new GameObject("Bundle ID").AddComponent<Text>();
+		new GameObject("PlayFab ID").AddComponent<Text>();
+	}
+
+	// SHOWROOM ==============================================================================
+	static void ShowRoom()
+	{
+		new GameObject("motoSpawner").AddComponent<MotoSpawner>();
+		var menu = new GameObject("ShowRoomMenu");
+		menu.AddComponent<Canvas>();
+		menu.AddComponent<GarageScript>();
+		var stats = new GameObject("StatsCanvas");
+		stats.AddComponent<Canvas>();
+		Wire(stats.AddComponent<StatsScript>());
+		Wire(new GameObject("TrackSelection").AddComponent<trackSelect>());
+	}
+
+	// GARAGE ================================================================================
+	static void Garage()
+	{
+		GameObject spawner = new GameObject("motoSpawner");
+		spawner.AddComponent<MotoSpawner>();
+		var switcher = new GameObject("CanvasSwitcher");
+		switcher.AddComponent<CanvasSwitcherScript>();
+		GarageCanvas(switcher, "TuningCanvas", spawner);
+		Wire(GarageCanvas(switcher, "PartsCanvas", spawner).gameObject.AddComponent<customizerMenuSelectScript>());
+	}
+
+	static upgraderScript GarageCanvas(GameObject switcher, string name, GameObject spawner)
+	{
+		GameObject canvas = Under(switcher, name);
+		canvas.AddComponent<Canvas>();
+		var upgrader = canvas.AddComponent<upgraderScript>();
+		upgrader.moto = spawner;
+		Wire(upgrader);
+		upgrader.leftCustomizeArrow.AddComponent<Button>();
+		upgrader.rightCustomizeArrow.AddComponent<Button>();
+		foreach (FieldInfo f in typeof(upgraderScript).GetFields().Where(f => f.Name.EndsWith("Camera")))
+			((GameObject)f.GetValue(upgrader)).SetActive(f.Name == "instrumentCamera");
+		return upgrader;
+	}
+
+	// PAINT SHOP ============================================================================
+	/// <summary>The picker texture: four known colours, one a quadrant (texture y runs upward).</summary>
+	public static readonly Color[] PickerColors = { new Color(0.8f, 0.1f, 0.1f), new Color(0.1f, 0.6f, 0.2f), new Color(0.1f, 0.2f, 0.8f), new Color(0.9f, 0.8f, 0.1f) };
+
+	static void PaintShop()
+	{
+		var picker = new GameObject("colorpickercontainer").AddComponent<colorpicker2>();
+		picker.colorPicker = new Texture2D(2, 2) { name = "ColorPicker" };
+		for (int i = 0; i < 4; i++) picker.colorPicker.SetPixel(i % 2, i / 2, PickerColors[i]);
+		picker.presetSlots = Many<Image>(picker.transform, "Preset{0}", 5);
+		picker.presetFrames = Many<Image>(picker.transform, "Preset{0}Frame", 5);
+		picker.presetSelectedColor = Color.white;
+		picker.presetUnselectedColor = Color.grey;
+		Wire(picker).presetPanel.SetActive(false);
+		Wire(new GameObject("motoSpawner").AddComponent<MotoSpawner>(), new GameObject("PaintShopMenu"));
+	}
+
+	// HELPERS ===============================================================================
+	public static GameObject Under(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static T[] Many<T>(Transform parent, string nameFormat, int count) where T : Component
+	{
+		return Enumerable.Range(1, count).Select(i => Under(parent.gameObject, string.Format(nameFormat, i)).AddComponent<T>()).ToArray();
+	}
+
+	/// <summary>Gives a component's unset engine-object fields fresh placeholder objects under
+	/// it, named after the field, as a scene's wiring would.</summary>
+	public static T Wire<T>(T component, GameObject owner = null) where T : Component
+	{
+		for (Type t = component.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || (f.GetValue(component) as UnityEngine.Object) != null) continue;
+				object placeholder = Placeholder(f.FieldType, f.Name, owner ?? component.gameObject);
+				if (placeholder != null) f.SetValue(component, placeholder);
+			}
+		return component;
+	}
+
+	static object Placeholder(Type type, string name, GameObject owner)
+	{
+		if (type == typeof(GameObject)) return Under(owner, name);
+		if (type == typeof(Transform)) return Under(owner, name).transform;
+		if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly && !type.IsAbstract)
+			return Under(owner, name).AddComponent(type);
+		if (type == typeof(Material)) return new Material(name);
+		if (type == typeof(Texture2D)) return new Texture2D(8, 8) { name = name };
+		if (type == typeof(Sprite)) return new Sprite { name = name };
+		if (type == typeof(AudioClip)) return new AudioClip { name = name };
+		if (type == typeof(Mesh)) return new Mesh { name = name };
+		return null;
+	}
+
+	/// <summary>A tap on a button: the method on the active object of that name, with an
+	/// optional int, float or text argument. False when no such object is active.</summary>
+	public static bool Press(string objectName, string method, object arg = null)
+	{
+		GameObject target = GameObject.Find(objectName);
+		if (target == null) return false;
+		target.SendMessage(method, arg);
+		return true;
+	}
+
+	/// <summary>Moves placeholders named by fields of a component under another field's object.</summary>
+	static void Nest(Component owner, string parentField, params string[] childFields)
+	{
+		Transform parent = ObjectOf(owner, parentField).transform;
+		foreach (string child in childFields) ObjectOf(owner, child).transform.SetParent(parent, false);
+	}
+
+	static GameObject ObjectOf(Component owner, string field)
+	{
+		object value = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+		return value as GameObject ?? ((Component)value).gameObject;
+	}
+
+	// WHAT THE PLAYER SEES ==================================================================
+	/// <summary>The scene, then each enabled canvas and each visible text, image fill and toggle.</summary>
+	public static string Screen()
+	{
+		var s = new StringBuilder("scene " + Application.loadedLevelName + "\n");
+		foreach (GameObject go in Host.Objects().Where(Visible))
+		{
+			if (go.GetComponent<Canvas>() is Canvas c && c.enabled) s.Append("canvas " + go.name + "\n");
+			if (go.GetComponent<Text>() is Text t && t.enabled && t.text.Trim().Length > 0) s.Append("text " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
+			if (go.GetComponent<Image>() is Image i && i.enabled && i.fillAmount < 1f) s.Append("fill " + go.name + ": " + i.fillAmount.ToString("0.00") + "\n");
+			if (go.GetComponent<Toggle>() is Toggle g) s.Append("toggle " + go.name + ": " + (g.isOn ? "on" : "off") + "\n");
+		}
+		return s.ToString();
+	}
+
+	/// <summary>Active, and under no disabled canvas.</summary>
+	public static bool Visible(GameObject go)
+	{
+		if (!go.activeInHierarchy) return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
+		return true;
+	}
+}
