@@ -138,7 +138,7 @@ public static class Scenes
 	// SHOWROOM ==============================================================================
 	static void ShowRoom()
 	{
-		new GameObject("motoSpawner").AddComponent<MotoSpawner>();
+		Spawner();
 		var menu = new GameObject("ShowRoomMenu");
 		menu.AddComponent<Canvas>();
 		menu.AddComponent<GarageScript>();
@@ -151,8 +151,7 @@ public static class Scenes
 	// GARAGE ================================================================================
 	static void Garage()
 	{
-		GameObject spawner = new GameObject("motoSpawner");
-		spawner.AddComponent<MotoSpawner>();
+		GameObject spawner = Spawner().gameObject;
 		var switcher = new GameObject("CanvasSwitcher");
 		switcher.AddComponent<CanvasSwitcherScript>();
 		GarageCanvas(switcher, "TuningCanvas", spawner);
@@ -187,7 +186,15 @@ public static class Scenes
 		picker.presetSelectedColor = Color.white;
 		picker.presetUnselectedColor = Color.grey;
 		Wire(picker).presetPanel.SetActive(false);
-		Wire(new GameObject("motoSpawner").AddComponent<MotoSpawner>(), new GameObject("PaintShopMenu"));
+		Wire(Spawner(), new GameObject("PaintShopMenu"));
+	}
+
+	/// <summary>The bike spawner, its colours opaque as the scene sets them.</summary>
+	static MotoSpawner Spawner()
+	{
+		var spawner = new GameObject("motoSpawner").AddComponent<MotoSpawner>();
+		spawner.mainCol = spawner.secCol = spawner.detCol = spawner.frmCol = Color.white;
+		return spawner;
 	}
 
 	// HELPERS ===============================================================================

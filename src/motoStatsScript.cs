@@ -102,6 +102,9 @@ public class motoStatsScript : MonoBehaviour {
 
 	// BUYING AND SELLING =========================
 	public void BuyMotorcycle () {
+		if (motoOwned) {
+			return;
+		}
 		if (gameManagerSingleton.Instance.CurrencyTake (motoPrice)) {
 			GamePlayerPrefs.SetInt (motoOwnedKey, 1);
 			ReadOwnership ();
