@@ -31,7 +31,7 @@ static class Program
 		switch (words[0])
 		{
 			case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-			case "press": Press(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
+			case "press": Press(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); Host.Frame(); break;
 			case "key": Host.PressKey(Key(words[1])); Host.Frame(); Host.Frame(); break;
 			case "hold": Host.HoldKey(Key(words[1])); Host.Frame(); break;
 			case "release": Host.ReleaseKey(Key(words[1])); Host.Frame(); break;

@@ -67,7 +67,10 @@ public static class Scenes
 		Nest(gm, "optionsScreen", "SteeringInputButtonText", "measuringUnitsText", "difficultyLevelText", "playfabIDOptionsText",
 			"mirrorToggle", "accelerateLockToggle", "musicToggle", "sfxToggle", "allowRec", "vibrationToggle", "gdprToggle",
 			"musicSlider", "sfxSlider", "gamepadConfigButton", "controllerImage");
-		Nest(gm, "GamepadBindingCanvas", "tAccelerate", "tBrake", "tLookLeft", "tLookRight", "tHorn", "tWheelie", "tPause");
+		// Each binding button is named after its key and holds its text as child 0
+		foreach (var (key, text) in new[] { ("key_accelerate", "tAccelerate"), ("key_brake", "tBrake"), ("key_lookLeft", "tLookLeft"),
+			("key_lookRight", "tLookRight"), ("key_horn", "tHorn"), ("key_wheelie", "tWheelie"), ("key_pause", "tPause") })
+			ObjectOf(gm, text).transform.SetParent(Under(gm.GamepadBindingCanvas.gameObject, key).transform, false);
 		Nest(gm, "currencyScreen", "fortyKCostText", "eightyKCostText", "threeHundrentKCostText", "sixFiftyHundrentKCostText",
 			"doubleCashCostText", "doubleCRButton", "doubleCRPurchaceButton", "hasDoubleCR", "restorePurchacesBundle");
 		Nest(gm, "freeCurrencyScreen", "videoButton", "freebieButton", "facebookButton", "twitterButton");
@@ -80,6 +83,7 @@ public static class Scenes
 		gm.dailyRewardForeground = Many<Image>(days, "Day{0}Foreground", 7);
 		Under(gm.creditsScreen.gameObject, "CreditsRoll");
 		gm.creditsScreen.gameObject.AddComponent<creditsScript>().credits = gm.creditsScreen.transform.Find("CreditsRoll");
+		new GameObject("AlphaToProduction").AddComponent<AlphaToProductionEnabler>();
 	}
 
 	/// <summary>A bike prefab: child 0 the part categories with their variants, child 1 the
@@ -244,6 +248,10 @@ public static class Scenes
 	{
 		GameObject target = GameObject.Find(objectName);
 		if (target == null) return false;
+		// A button handing over an object (a binding button) names it
+		bool wantsObject = target.GetComponents<MonoBehaviour>().Select(m => m.GetType().GetMethod(method))
+			.Any(m => m != null && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject));
+		if (wantsObject && arg is string name) arg = Host.Objects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 		target.SendMessage(method, arg);
 		return true;
 	}
@@ -266,7 +274,7 @@ public static class Scenes
 	public static string Screen()
 	{
 		var s = new StringBuilder("scene " + Application.loadedLevelName + "\n");
-		foreach (GameObject go in Host.Objects().Where(Visible))
+		foreach (GameObject go in Host.Objects().Where(o => o.transform.parent == null).SelectMany(Tree).Where(Visible))
 		{
 			if (go.GetComponent<Canvas>() is Canvas c && c.enabled) s.Append("canvas " + go.name + "\n");
 			if (go.GetComponent<Text>() is Text t && t.enabled && t.text.Trim().Length > 0) s.Append("text " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
@@ -274,6 +282,13 @@ public static class Scenes
 			if (go.GetComponent<Toggle>() is Toggle g) s.Append("toggle " + go.name + ": " + (g.isOn ? "on" : "off") + "\n");
 		}
 		return s.ToString();
+	}
+
+	static IEnumerable<GameObject> Tree(GameObject go)
+	{
+		yield return go;
+		foreach (Transform child in go.transform)
+			foreach (GameObject o in Tree(child.gameObject)) yield return o;
 	}
 
 	/// <summary>Active, and under no disabled canvas.</summary>

@@ -538,6 +538,7 @@ public class gameManagerSingleton : MonoBehaviour
 		
 		// ADS
 		HZIncentivizedAd.SetDisplayListener(listener);
+		HZIncentivizedAd.Fetch();
 		
 		// FREEBIES
 		CheckFreebieButtons();
@@ -818,6 +819,7 @@ public class gameManagerSingleton : MonoBehaviour
 		{
 			PlayfabIDCloudText.text = "ID: OFFLINE. Sync unavailable";
 		}
+		CloudSaveCanvas.enabled = true;
 	}
 	
 	public void CloudSaveCanvasDisable()

@@ -83,9 +83,9 @@ public class GarageTests
 		TestHost.Press("PartsCanvas", "BuySelectedPart");
 		Assert.Equal(5201314 - 400, gameManagerSingleton.currency);
 
-		key(KeyCode.Escape);
+		TestHost.Key(KeyCode.Escape);
 		Assert.True(GameObject.Find("PartsCanvas").GetComponent<customizerMenuSelectScript>().mainMenu);
-		key(KeyCode.Escape);
+		TestHost.Key(KeyCode.Escape);
 		TestHost.RunUntil(() => Application.loadedLevelName == "ShowRoom");
 		Host.Run(0.1f);
 		Assert.True(Bike().transform.Find("Parts/Exhaust/Exhaust Sport").gameObject.activeSelf);
@@ -96,6 +96,4 @@ public class GarageTests
 		Assert.Equal(1, Bike().motoParts[3]);
 		Assert.True(Bike().transform.Find("Parts/Exhaust/Exhaust Sport").gameObject.activeSelf);
 	}
-
-	static void key(KeyCode k) { Host.PressKey(k); Host.Frame(); Host.Frame(); }
 }

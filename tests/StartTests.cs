@@ -38,11 +38,12 @@ public class StartTests
 	{
 		TestHost.Fresh();
 		PlayFab.PlayFabClientAPI.Reachable = false;
-		Scenes.Install();
-		Host.LoadFirstScene();
-		TestHost.RunUntil(() => Application.loadedLevelName == "MainMenu");
-		Assert.False(gameManagerSingleton.Instance.playfabLoggedIn);
+		gameManagerSingleton gm = TestHost.Boot();
+		Assert.False(gm.playfabLoggedIn);
 		Assert.Equal("OFFLINE. Sync unavailable", TestHost.Text("PlayFab ID").text);
+		Assert.Equal("OffLine", TestHost.Text("dailyRewardTimer").text);
+		gm.CurrencyGive(10);
+		Assert.Equal(1, GamePlayerPrefs.GetInt("UnsavedPlayfabChanges", 0));
 	}
 
 	[Fact]

@@ -25,6 +25,7 @@ static class TestHost
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(dir);
 		Restart(dir);
+		PlayFab.PlayFabClientAPI.ClearServer();
 		return dir;
 	}
 
@@ -39,12 +40,20 @@ static class TestHost
 	public static gameManagerSingleton StartGame(string dir = null)
 	{
 		if (dir == null) Fresh(); else Restart(dir);
+		return Boot();
+	}
+
+	/// <summary>Runs the start on the storage as it is.</summary>
+	public static gameManagerSingleton Boot()
+	{
 		Scenes.Install();
 		Host.LoadFirstScene();
 		RunUntil(() => Application.loadedLevelName == "MainMenu");
 		Host.Run(0.2f);
 		return gameManagerSingleton.Instance;
 	}
+
+	public static void Key(KeyCode key) { Host.PressKey(key); Host.Frame(); Host.Frame(); }
 
 	public static void RunUntil(Func<bool> done, float seconds = 10f)
 	{
