@@ -108,10 +108,14 @@ namespace Soomla.Store
 		public static void StartIabServiceInBg()
 		{
 			IabServiceStarted = true;
-			StoreEvents.ItemsRefreshed(StoreInventory.Goods().Select(g => ((PurchaseWithMarket)g.PurchaseType).MarketItem).ToList());
+			RefreshInventory();
 		}
 		public static void StopIabServiceInBg() { IabServiceStarted = false; }
-		public static void RefreshInventory() { }
+		/// <summary>Asks the market again for its goods and the purchases kept for the player.</summary>
+		public static void RefreshInventory()
+		{
+			StoreEvents.ItemsRefreshed(StoreInventory.Goods().Select(g => ((PurchaseWithMarket)g.PurchaseType).MarketItem).ToList());
+		}
 	}
 
 	public static class StoreInventory
