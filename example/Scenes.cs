@@ -149,7 +149,9 @@ public static class Scenes
 		var stats = new GameObject("StatsCanvas");
 		stats.AddComponent<Canvas>();
 		Wire(stats.AddComponent<StatsScript>());
-		Wire(new GameObject("TrackSelection").AddComponent<trackSelect>());
+		var tracks = new GameObject("TrackSelection");
+		tracks.AddComponent<Canvas>();
+		Wire(tracks.AddComponent<trackSelect>());
 	}
 
 	// GARAGE ================================================================================
