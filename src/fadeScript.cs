@@ -9,9 +9,9 @@ public class fadeScript : MonoBehaviour {
 	public Texture2D fadeOutTexture;	// the overlay drawn over the screen
 	public float fadeSpeed = 0.8f;		// alpha per second
 	[HideInInspector]public float alpha = 0f;
-	private int fadeDir = -1;
+	protected int fadeDir = -1;
 
-	void Update () {
+	protected virtual void Update () {
 		alpha = Mathf.Clamp01 (alpha + fadeDir * fadeSpeed * Time.deltaTime);
 	}
 
