@@ -10,25 +10,23 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
-	/// <summary>Build indices of the scenes the code loads; the riding levels take GAMELEVELS' indices.</summary>
-	public static string[] Names()
-	{
-		var names = new[] { "Prime", "Garage", "ShowRoom", "MainMenu", "AvatarConfiguration", "PaintShop", "PhotoStudio", "", "", "MotoPartsTest", "Serres", "", "", "", "", "", "", "" };
-		foreach (GAMELEVELS level in Enum.GetValues(typeof(GAMELEVELS))) names[(int)level] = level.ToString();
-		return names;
-	}
+	/// <summary>Build indices of the scenes the code loads: the riding levels and the hospital at
+	/// GAMELEVELS' indices, the tracks 15 to 17 named by the track the main menu loads there.</summary>
+	public static readonly string[] Names = { "Prime", "Garage", "ShowRoom", "MainMenu", "AvatarConfiguration", "PaintShop", "PhotoStudio",
+		"Hospital", "Cafe", "MotoPartsTest", "Serres", "Desert", "City", "Rainy", "TimeTrial", "CityMadness", "CountryPlains", "CanyonPass" };
 
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
 	{
 		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop },
 	};
 
-	/// <summary>Sets the host's scene table; a scene with no builder loads empty.</summary>
+	/// <summary>Sets the host's scene table; a scene with no builder loads empty; from Desert on each is a track.</summary>
 	public static void Install()
 	{
-		foreach (string name in Names()) Host.AddScene(name, builders.TryGetValue(name, out Action b) ? b : null);
+		for (int i = 0; i < Names.Length; i++)
+			Host.AddScene(Names[i], builders.TryGetValue(Names[i], out Action b) ? b : i >= (int)GAMELEVELS.Desert ? Track : null);
 	}
 
 	// PRIME: the persistent game manager with what its fields reference =====================
@@ -84,10 +82,12 @@ public static class Scenes
 		Under(gm.creditsScreen.gameObject, "CreditsRoll");
 		gm.creditsScreen.gameObject.AddComponent<creditsScript>().credits = gm.creditsScreen.transform.Find("CreditsRoll");
 		new GameObject("AlphaToProduction").AddComponent<AlphaToProductionEnabler>();
+		RidePrefabs(gm);
 	}
 
 	/// <summary>A bike prefab: child 0 the part categories with their variants, child 1 the
-	/// frame with the side stand, child 2 the four colour cubes.</summary>
+	/// frame (steering with the front wheel as its child 2, side stand), child 2 the four colour
+	/// cubes.</summary>
 	static GameObject Bike(string name, int index)
 	{
 		var bike = new GameObject(name);
@@ -123,7 +123,10 @@ public static class Scenes
 				info.gameObject.AddComponent<MeshRenderer>();
 			}
 		}
-		stats.sideStand = Under(Under(bike, "Frame"), "SideStand");
+		GameObject frame = Under(bike, "Frame");
+		GameObject steering = Under(frame, "Steering");
+		foreach (string part in new[] { "Bars", "Forks", "FrontWheel" }) Under(steering, part);
+		stats.sideStand = Under(frame, "SideStand");
 		stats.sideStand.AddComponent<MeshRenderer>();
 		GameObject cubes = Under(bike, "ColorCubes");
 		foreach (string cube in new[] { "Moto Color 1.Main", "Moto Color 2.Secondary", "Moto Color 3.Detail", "Moto Color 4.Frame" })

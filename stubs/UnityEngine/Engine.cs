@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static bool Building;
 		internal static int? pendingScene;
 
-		internal class Invocation { internal MonoBehaviour owner; internal string method; internal float at; internal float repeat; }
+		internal class Invocation { internal MonoBehaviour owner; internal string method; internal float at; internal float repeat; internal int frame = Time.frameCount; }
 
 		internal static void Reset()
 		{
@@ -245,20 +245,27 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
+		/// <summary>A frame message reaches the started, enabled behaviours of active objects.</summary>
 		static void CallAll(string message)
 		{
 			foreach (MonoBehaviour m in ActiveBehaviours())
-				if (!m.destroyed && m.enabled && m.gameObject.activeInHierarchy) Call(m, message);
+				if (m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) Call(m, message);
 		}
 
+		/// <summary>Start comes before a behaviour's first frame message; behaviours that a Start
+		/// enables get theirs in the same pass.</summary>
 		static void StartPending()
 		{
-			foreach (MonoBehaviour m in ActiveBehaviours())
-				if (m.awoken && !m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy && !destroyQueue.Any(d => d.obj == (object)m || d.obj == (object)m.gameObject))
-				{
-					m.started = true;
-					Call(m, "Start");
-				}
+			for (bool any = true; any;)
+			{
+				any = false;
+				foreach (MonoBehaviour m in ActiveBehaviours())
+					if (m.awoken && !m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy && !destroyQueue.Any(d => d.obj == (object)m || d.obj == (object)m.gameObject))
+					{
+						m.started = any = true;
+						Call(m, "Start");
+					}
+			}
 		}
 
 		internal static void Frame(float dt)
@@ -280,9 +287,10 @@ namespace UnityEngine
 				ResumeCoroutines(c => c.waitingFor is WaitForFixedUpdate);
 			}
 
+			StartPending();
 			CallAll("Update");
 			ResumeCoroutines(ReadyInUpdate);
-			foreach (Invocation i in invokes.Where(i => Time.time >= i.at).ToList())
+			foreach (Invocation i in invokes.Where(i => Time.time >= i.at && i.frame < Time.frameCount).ToList())
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -82,7 +83,12 @@ namespace UnityEngine
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write("Warning: " + message, false); }
 		public static void LogError(object message) { Write("Error: " + message, true); }
-		public static void LogException(Exception e) { Write("Exception: " + e, true); }
+		public static void LogException(Exception e)
+		{
+			string[] frames = (e.StackTrace ?? "").Split('\n');
+			string at = (frames.FirstOrDefault(f => !f.Contains(" System.") && !f.Contains(" UnityEngine.")) ?? frames[0]).Trim();
+			Write("Exception: " + e.GetType().Name + ": " + e.Message + " " + at, true);
+		}
 	}
 
 	public static class Handheld

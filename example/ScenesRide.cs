@@ -1,0 +1,190 @@
+// The riding levels: the bike, the HUD, the road pieces and the traffic, with the child
+// hierarchy the ride's scripts walk. Art is blank.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	public const float TileLength = 300f;
+
+	/// <summary>The prefabs the game manager hands to the ride: lane checker, its container,
+	/// the horn's reach, and car colours.</summary>
+	static void RidePrefabs(gameManagerSingleton gm)
+	{
+		GameObject checker = new GameObject("LaneChecker");
+		checker.AddComponent<LaneCheckerScript>();
+		checker.AddComponent<BoxCollider>().isTrigger = true;
+		checker.AddComponent<Rigidbody>().isKinematic = true;
+		gm.laneChecker = Host.Prefab(checker);
+		gm.laneCheckerContainer = Host.Prefab(new GameObject("LaneCheckerContainer"));
+		GameObject horn = new GameObject("HornEffectArea") { tag = "BikeHorn" };
+		var reach = horn.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 30f;
+		gm.motorcycleHornContainer = Host.Prefab(horn);
+		gm.carMaterials = new[] { new Material("car body") { color = Color.blue }, new Material("car body") { color = Color.grey } };
+	}
+
+	static void Track()
+	{
+		gameManagerSingleton gm = gameManagerSingleton.Instance;
+		GameObject sun = new GameObject("Sun") { tag = "Sun" };
+		sun.AddComponent<Light>().intensity = 1.2f;
+		Under(sun, "Thunder").AddComponent<WeatherScript>();
+		new GameObject("CleanRespawn").transform.position = new Vector3(0, 0.5f, 10);
+
+		GameObject gui = new GameObject("Game GUI");
+		gui.AddComponent<Canvas>();
+		GameObject hud = Under(gui, "HUD");
+		Under(hud, "DisableContainer");
+		Under(hud, "Wheelie").AddComponent<Button>();
+		var guiScript = gui.AddComponent<GameGUIScript>();
+		guiScript.disableContainer = hud.transform.Find("DisableContainer").gameObject;
+		Wire(guiScript);
+
+		Bike();
+
+		var road = new GameObject("HighwayPathManager").AddComponent<HighwayPathManager>();
+		road.tilePrefabs = new[] { Tile("StraightTileLOD", 0), Tile("LeftTurnTileLOD", -90), Tile("HalfLeftTurnTileLOD", -45),
+			Tile("RightTurnTileLOD", 90), Tile("HalfRightTurnTileLOD", 45), Tile("StraightTileTunnel", 0) }.Select(Host.Prefab).ToArray();
+		road.carPrefabs = new[] { Host.Prefab(Car("Sedan", 22f)), Host.Prefab(Car("Van", 18f)) };
+		road.startTiles = 3;
+		road.startCars = 60;
+		road.carDensity = 4;
+		road.totalActiveTiles = 3;
+		road.twoWay = gm.twoWay;
+		GameObject start = Tile("StartTile", 0);
+		start.GetComponent<HighwayPathScript>().firstTile = true;
+		road.currentTile = start;
+		road.deliveryEndTile = Tile("DeliveryEndTile", 0);
+		road.deliveryEndTile.SetActive(false);
+	}
+
+	/// <summary>The player's bike: child 0 the wheelie pivot with the body (ragdoll, camera rig,
+	/// the bike spawner, gearbox, horn and intake sounds), then rain, snow, shadow, the road
+	/// spawner collider and the car destroyer.</summary>
+	static void Bike()
+	{
+		var root = new GameObject("MotorcycleControlPrefab") { tag = "Player" };
+		root.transform.position = new Vector3(gameManagerSingleton.Instance.twoWay ? 2 : 0, 0.5f, 10);
+		root.AddComponent<Rigidbody>().useGravity = false;
+		root.AddComponent<AudioSource>();
+		root.AddComponent<MotorycleInputScript>();
+		var hit = root.AddComponent<BoxCollider>();
+		hit.size = new Vector3(0.8f, 1.2f, 2f);
+		hit.center = new Vector3(0, 0.6f, 0);
+		GameObject body = Under(Under(root, "WheeliePivot"), "Body");
+		GameObject ragdoll = Under(body, "Ragdoll");
+		Under(ragdoll, "Hands").AddComponent<SkinnedMeshRenderer>().gameObject.tag = "hands";
+		GameObject skeleton = Under(ragdoll, "Skeleton");
+		Under(skeleton, "LegL");
+		Under(skeleton, "LegR");
+		Under(Under(Under(skeleton, "Spine"), "Chest"), "ChestBone").AddComponent<Rigidbody>().isKinematic = true;
+		GameObject head = Under(Under(body, "CameraRig"), "Head");
+		head.AddComponent<lookAroundScript>().cameraContainerTransform = head.transform;
+		GameObject eyes = Under(head, "RidersEyes");
+		eyes.AddComponent<Camera>();
+		eyes.tag = "MainCamera";
+		Under(eyes, "BikeCamera");
+		Spawner().transform.SetParent(body.transform, false);
+		foreach (string sound in new[] { "Gearbox", "Horn", "Intake" }) Under(body, sound).AddComponent<AudioSource>();
+		Under(root, "Rain");
+		Under(root, "Snow");
+		Under(root, "Shadow");
+		GameObject spawner = Under(root, "RoadSpawner");
+		spawner.tag = "RoadSpawner";
+		spawner.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1f, 2f);
+		Under(root, "CarDestroyer").AddComponent<SphereCollider>().isTrigger = true;
+	}
+
+	/// <summary>A road piece: child 0 the road (end marker and wrong-way barrier, sides,
+	/// respawn point), child 1 same-way car spawn points, child 2 oncoming ones. Turns end
+	/// turned by their angle.</summary>
+	static GameObject Tile(string name, int angle)
+	{
+		// Spawn points sit in the lanes HighwayPathManager gives spawn point j
+		gameManagerSingleton gm = gameManagerSingleton.Instance;
+		int lanes = gm.tightTrack ? (gm.twoWay ? 1 : 2) : (gm.twoWay ? 2 : 3);
+		int[] twoLanes = { 0, 0, 1, 1, 0, 1, 0, 0, 1 };
+		var tile = new GameObject(name) { tag = "RoadPiece" };
+		tile.AddComponent<HighwayPathScript>();
+		var area = tile.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.center = new Vector3(0, 1, TileLength / 2);
+		area.size = new Vector3(26, 4, TileLength);
+		GameObject road = Under(tile, "Road");
+		GameObject ends = Under(road, "Ends");
+		GameObject end = Under(ends, "End");
+		float turn = angle * Mathf.Deg2Rad;
+		end.transform.localPosition = new Vector3(TileLength / 2 * (1 - Mathf.Cos(turn)) * Mathf.Sign(angle), 0, angle == 0 ? TileLength : TileLength / 2 * (1 + Mathf.Abs(Mathf.Sin(turn))));
+		end.transform.localRotation = Quaternion.Euler(0, angle, 0);
+		GameObject hose = Under(ends, "WrongWayHose");
+		hose.tag = "WrongWayHose";
+		hose.transform.localPosition = new Vector3(0, 1, -6);
+		hose.AddComponent<BoxCollider>().size = new Vector3(26, 2, 1);
+		hose.SetActive(false);
+		Under(road, "LeftSide");
+		Under(road, "RightSide");
+		Under(road, "Respawn").transform.localPosition = new Vector3(0, 0.5f, 20);
+		GameObject same = Under(tile, "CarSpawns");
+		GameObject oncoming = Under(tile, "OncomingCarSpawns");
+		for (int j = 0; j < 12; j++)
+		{
+			int lane = lanes == 3 ? j % 3 - 1 : lanes == 2 ? twoLanes[j % 9] : 0;
+			Under(same, "Spawn" + j).transform.localPosition = new Vector3(gm.twoWay ? 2 + 4 * lane : lanes == 3 ? 4 * lane : 4 * lane - 2, 0, 40 + 20 * j);
+			var back = Under(oncoming, "Spawn" + j);
+			back.transform.localPosition = new Vector3(-2 - 4 * (lanes == 2 ? twoLanes[j % 9] : 0), 0, 60 + 20 * j);
+			back.transform.localRotation = Quaternion.Euler(0, 180, 0);
+		}
+		if (name == "StraightTileTunnel")
+		{
+			GameObject tunnel = Under(tile, "Tunnel");
+			tunnel.tag = "Tunnel";
+			var inside = tunnel.AddComponent<BoxCollider>();
+			inside.isTrigger = true;
+			inside.center = new Vector3(0, 2, TileLength / 2);
+			inside.size = new Vector3(26, 4, TileLength / 2);
+		}
+		return tile;
+	}
+
+	/// <summary>A car: child 0 its visual (body with mesh, blinkers, rear lights and
+	/// randomizer; wheels, shadow, mirror-flip trigger), child 1 the driver's eyes, child 2 the
+	/// horn, child 3 the too-close sensor ahead.</summary>
+	static GameObject Car(string name, float speed)
+	{
+		var car = new GameObject(name) { tag = "car" };
+		var control = car.AddComponent<carControlScript>();
+		control.carBaseSpeed = speed;
+		control.carSpeedRange = 6f;
+		control.wheels = new[] { new Mesh { name = "Wheels" } };
+		control.body = new[] { new Mesh { name = name + " LOD0" }, new Mesh { name = name + " LOD1" }, new Mesh { name = name + " LOD2" } };
+		car.AddComponent<AudioSource>();
+		car.AddComponent<Rigidbody>().isKinematic = true;
+		var shell = car.AddComponent<BoxCollider>();
+		shell.isTrigger = true;
+		shell.size = new Vector3(1.8f, 1.5f, 4.5f);
+		shell.center = new Vector3(0, 0.75f, 0);
+		GameObject visual = Under(car, "Visual");
+		GameObject mesh = Under(Under(visual, "Body"), "Mesh");
+		mesh.AddComponent<MeshFilter>().mesh = new Mesh { name = name, bounds = new Bounds(Vector3.zero, new Vector3(1.8f, 4.5f, 1.5f)) };
+		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material("car body");
+		foreach (string part in new[] { "LeftBlinker", "RightBlinker", "RearLights", "Randomizer" }) Under(mesh, part).AddComponent<MeshRenderer>();
+		foreach (string part in new[] { "PropWheels", "ActiveWheels", "Shadow" }) Under(visual, part);
+		GameObject mirrors = Under(visual, "MirrorFlipContainer");
+		mirrors.tag = "CarMirrorFlipContainer";
+		var pass = mirrors.AddComponent<BoxCollider>();
+		pass.isTrigger = true;
+		pass.size = new Vector3(5f, 1.5f, 1f);
+		Under(car, "DriversEyes");
+		Under(car, "Horn").AddComponent<AudioSource>();
+		GameObject ahead = Under(car, "TooClose");
+		ahead.AddComponent<carTooClose>();
+		var sensor = ahead.AddComponent<BoxCollider>();
+		sensor.isTrigger = true;
+		sensor.center = new Vector3(0, 0.75f, 6f);
+		sensor.size = new Vector3(1.5f, 1f, 6f);
+		return car;
+	}
+}

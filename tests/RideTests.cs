@@ -1,0 +1,110 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RideTests
+{
+	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
+
+	static gameManagerSingleton Ride(string track, string dir = null)
+	{
+		gameManagerSingleton gm = TestHost.StartGame(dir);
+		gm.SingleConfirmDisable();
+		TestHost.Press("StartMenu", track);
+		Host.Run(0.5f);
+		return gm;
+	}
+
+	[Fact]
+	public void ThrottleBrakeAndPauseDriveTheBikeAndLeavingSavesTheDistance()
+	{
+		gameManagerSingleton gm = Ride("CanyonTwoWayFR");
+		Assert.Equal("CanyonPass", Application.loadedLevelName);
+		Assert.True(gm.gameLevel);
+		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
+		Host.Run(12f);
+		MotorycleInputScript bike = Bike();
+		float speed = bike.speed;
+		Assert.InRange(speed * 3.6f, 80f, 130f);
+		Assert.True(bike.currentGear >= 3);
+		Assert.True(bike.currentRevs > bike.minRevs);
+		Assert.Equal(Mathf.Round(speed * 3.6f) + "Km/h", TestHost.Text("speedText").text);
+		Assert.Equal("Free Ride", TestHost.Text("scoreText").text);
+		Assert.True(bike.distanceRiden > 0.1f);
+
+		TestHost.Press("MotorcycleControlPrefab", "AcceleratorRelease");
+		TestHost.Press("MotorcycleControlPrefab", "BrakePress");
+		Host.Run(2f);
+		Assert.True(bike.speed < speed - 5f);
+
+		TestHost.Key(KeyCode.Escape);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		Assert.True(gui.pauseMenu.enabled);
+		Assert.Equal(0f, Time.timeScale);
+		float z = bike.transform.position.z;
+		Host.Run(1f);
+		Assert.Equal(z, bike.transform.position.z);
+		TestHost.Key(KeyCode.Escape);
+		Assert.False(gui.pauseMenu.enabled);
+		Assert.Equal(1f, Time.timeScale);
+
+		float ridden = bike.distanceRiden;
+		gui.MainMenu();
+		Host.Run(0.2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.False(gm.gameLevel);
+		Assert.InRange(GamePlayerPrefs.GetFloat("TotalDistance", 0f), ridden - 0.01f, ridden + 0.01f);
+		Assert.True(GamePlayerPrefs.GetFloat("Scrambler(Clone)_KmRiden", 0f) > 0.1f);
+	}
+
+	[Fact]
+	public void RoadPiecesAreLaidAheadAndPooledBehindWithTrafficInTheTracksLanes()
+	{
+		Ride("CanyonTwoWayFR");
+		HighwayPathManager road = HighwayPathManager.Instance;
+		Assert.Equal(1, road.lanesEachWay);
+		var tiles = Host.Objects().Where(o => o.activeSelf && o.GetComponent<HighwayPathScript>() != null).ToList();
+		Assert.Equal(4, tiles.Count);
+		Assert.Equal(new[] { 0f, 300f, 600f, 900f }, tiles.Select(t => t.transform.position.z).OrderBy(z => z));
+		var cars = Host.Objects().Where(o => o.activeSelf && o.GetComponent<carControlScript>() != null).Select(o => o.GetComponent<carControlScript>()).ToList();
+		Assert.Contains(cars, c => c.rightWay);
+		Assert.Contains(cars, c => !c.rightWay);
+		Assert.All(cars, c => Assert.True(c.rightWay ? c.transform.position.x > 0 : c.transform.position.x < 0));
+
+		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
+		TestHost.RunUntil(() => road.spawnedTiles == 5, 40f);
+		Assert.Null(GameObject.Find("StartTile"));
+		Assert.Equal(5, Host.Objects().Count(o => o.activeSelf && o.GetComponent<HighwayPathScript>() != null));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void OneWayTracksFillThreeLanesWithoutOncomingCars()
+	{
+		Ride("CountryThreeFR");
+		Assert.Equal(3, HighwayPathManager.Instance.lanesEachWay);
+		var cars = Host.Objects().Where(o => o.activeSelf && o.GetComponent<carControlScript>() != null).Select(o => o.GetComponent<carControlScript>()).ToList();
+		Assert.NotEmpty(cars);
+		Assert.All(cars, c => Assert.True(c.rightWay));
+		Assert.Equal(new[] { -1f, 0f, 1f }, cars.Select(c => c.lane).Distinct().OrderBy(l => l));
+	}
+
+	[Fact]
+	public void TimeTrialCountsTimeLeftAndHudFollowsTheUnits()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		gm.ChangeUnitTrype();
+		TestHost.Load("ShowRoom");
+		gm.OpenTrackSelection();
+		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
+		tracks.ChooseMode("TimeTrial");
+		tracks.StartTrack("Country");
+		TestHost.RunUntil(() => Application.loadedLevelName == "CountryPlains");
+		Host.Run(0.5f);
+		Assert.Equal("Time Left", TestHost.Text("timeTitleText").text);
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(5f);
+		Assert.EndsWith("Mph", TestHost.Text("speedText").text);
+	}
+}
