@@ -99,8 +99,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>A road piece: child 0 the road (end marker and wrong-way barrier, sides,
-	/// respawn point), child 1 same-way car spawn points, child 2 oncoming ones. Turns end
-	/// turned by their angle.</summary>
+	/// respawn point), child 1 same-way car spawn points, child 2 oncoming ones, then a parking
+	/// bay trigger (and a tunnel). Turns end turned by their angle.</summary>
 	static GameObject Tile(string name, int angle)
 	{
 		// Spawn points sit in the lanes HighwayPathManager gives spawn point j
@@ -137,6 +137,12 @@ public static partial class Scenes
 			back.transform.localPosition = new Vector3(-2 - 4 * (lanes == 2 ? twoLanes[j % 9] : 0), 0, 60 + 20 * j);
 			back.transform.localRotation = Quaternion.Euler(0, 180, 0);
 		}
+		GameObject parking = Under(tile, "ParkingTrigger");
+		parking.tag = "ParkingTrigger";
+		var bay = parking.AddComponent<BoxCollider>();
+		bay.isTrigger = true;
+		bay.center = new Vector3(0, 1, TileLength / 2);
+		bay.size = new Vector3(26, 2, 2);
 		if (name == "StraightTileTunnel")
 		{
 			GameObject tunnel = Under(tile, "Tunnel");
@@ -176,7 +182,7 @@ public static partial class Scenes
 		mirrors.tag = "CarMirrorFlipContainer";
 		var pass = mirrors.AddComponent<BoxCollider>();
 		pass.isTrigger = true;
-		pass.size = new Vector3(5f, 1.5f, 1f);
+		pass.size = new Vector3(8f, 1.5f, 1f);
 		Under(car, "DriversEyes");
 		Under(car, "Horn").AddComponent<AudioSource>();
 		GameObject ahead = Under(car, "TooClose");

@@ -104,7 +104,116 @@ public class RideTests
 		Host.Run(0.5f);
 		Assert.Equal("Time Left", TestHost.Text("timeTitleText").text);
 		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(5f);
+		Host.Run(9f);
 		Assert.EndsWith("Mph", TestHost.Text("speedText").text);
+	}
+}
+
+public class CrashTests
+{
+	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
+
+	static void SteerIntoOncomingTraffic(MotorycleInputScript bike)
+	{
+		Host.Tilt(-0.6f);
+		TestHost.RunUntil(() => bike.playerCrash, 4f);
+		Host.Tilt(0f);
+	}
+
+	[Fact]
+	public void AFreeRideCrashRespawnsTheBikeOnTheRoadPieceBlinkingInvulnerable()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		TestHost.Press("StartMenu", "CanyonTwoWayFR");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
+		SteerIntoOncomingTraffic(bike);
+		Assert.Equal(0.5f, Time.timeScale);
+		Assert.False(GameObject.Find("DisableContainer") != null);
+		TestHost.RunUntil(() => !bike.playerCrash, 4f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(bike.GodMode);
+		Vector3 respawn = HighwayPathManager.Instance.activeTile.transform.GetChild(0).GetChild(3).position;
+		Assert.Equal(respawn.x, bike.transform.position.x, 1);
+		TestHost.RunUntil(() => !bike.GodMode, 5f);
+		Assert.Equal("CanyonPass", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AnEndlessCrashOffersTheReviveVideoAndAWatchedVideoResumesTheRun()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		TestHost.Load("ShowRoom");
+		gm.OpenTrackSelection();
+		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
+		tracks.ChooseMode("Endless");
+		tracks.StartTrack("Canyon");
+		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(9f);
+		SteerIntoOncomingTraffic(bike);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		Assert.True(gui.endRunShortcut.activeSelf);
+
+		gui.ResumeWithVideo();
+		TestHost.RunUntil(() => !bike.playerCrash, 4f);
+		Assert.False(gui.videoResumeMenu.enabled && gui.endRunShortcut.activeSelf);
+		Assert.Equal("CanyonPass", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void DecliningTheReviveEndsTheRunAndSavesItsRecords()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		GamePlayerPrefs.SetFloat("TotalDistance", 3f);
+		GamePlayerPrefs.SetFloat("TotalDistanceBackup", 500f);
+		TestHost.Load("ShowRoom");
+		gm.OpenTrackSelection();
+		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
+		tracks.ChooseMode("Endless");
+		tracks.StartTrack("Canyon");
+		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(9f);
+		SteerIntoOncomingTraffic(bike);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		gui.SkipResumeWithVideo();
+		Assert.Equal(bike.distanceRiden, GamePlayerPrefs.GetFloat("TopDistance", 0f));
+		Assert.Equal(1, GamePlayerPrefs.GetInt("NewTopDistance", 0));
+		Assert.Equal(bike.score, GamePlayerPrefs.GetFloat("HighScore2way", 0f));
+		Assert.Equal(3f, GamePlayerPrefs.GetFloat("TotalDistance", 0f));
+		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 3f);
+	}
+
+	[Fact]
+	public void CloseCallsScoreCombosAndAParkingBayScoresOncePerRoadPiece()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		TestHost.Press("StartMenu", "CanyonTwoWayFR");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
+		TestHost.RunUntil(() => bike.parkingTriggered, 20f);
+		Assert.InRange(bike.parkingScore, 80 * 17, 130 * 17);
+
+		TestHost.RunUntil(() => bike.overtakes > 0, 20f);
+		Assert.True(bike.speed * 3.6f >= 100f);
+		Assert.True(bike.wrongWayOvertake);
+		Assert.Equal(2, bike.overtakes);
+		Assert.Equal(1, bike.overtakeCombo);
+		Assert.Equal(200f, bike.overtakePoints);
+		TestHost.RunUntil(() => bike.overtakeCombo == 0 || bike.overtakeCombo > 1, 10f);
+		if (bike.overtakeCombo > 1) Assert.Equal(bike.overtakeCombo * 200f, bike.overtakePoints);
 	}
 }

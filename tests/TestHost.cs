@@ -33,6 +33,7 @@ static class TestHost
 	public static void Restart(string dir)
 	{
 		Host.Reset(dir);
+		UnityEngine.Random.InitState(7);
 		foreach (var (field, value) in gameStatics) field.SetValue(null, value);
 	}
 
