@@ -19,7 +19,7 @@ public static partial class Scenes
 
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
 	{
-		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop },
+		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop }, { "Hospital", Hospital }, { "Cafe", Hospital },
 	};
 
 	/// <summary>Sets the host's scene table; a scene with no builder loads empty; from Desert on each is a track.</summary>
@@ -279,6 +279,9 @@ public static partial class Scenes
 	public static string Screen()
 	{
 		var s = new StringBuilder("scene " + Application.loadedLevelName + "\n");
+		if (UnityEngine.Object.FindObjectOfType<HighwayPathManager>() != null)
+			s.Append("road " + Host.Objects().Count(o => o.activeSelf && o.GetComponent<HighwayPathScript>() != null) + " pieces, "
+				+ Host.Objects().Count(o => o.activeSelf && o.GetComponent<carControlScript>() != null) + " cars\n");
 		foreach (GameObject go in Host.Objects().Where(o => o.transform.parent == null).SelectMany(Tree).Where(Visible))
 		{
 			if (go.GetComponent<Canvas>() is Canvas c && c.enabled) s.Append("canvas " + go.name + "\n");

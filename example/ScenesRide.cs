@@ -29,6 +29,37 @@ public static partial class Scenes
 	static void Track()
 	{
 		gameManagerSingleton gm = gameManagerSingleton.Instance;
+		RideBasics();
+		var road = new GameObject("HighwayPathManager").AddComponent<HighwayPathManager>();
+		road.tilePrefabs = new[] { "StraightTileLOD", "LeftTurnTileLOD", "HalfLeftTurnTileLOD", "RightTurnTileLOD", "HalfRightTurnTileLOD", "StraightTileTunnel" }
+			.Select(name => Host.Prefab(Tile(name))).ToArray();
+		road.carPrefabs = new[] { Host.Prefab(Car("Sedan", 22f)), Host.Prefab(Car("Van", 18f)) };
+		road.startTiles = 3;
+		road.startCars = 60;
+		road.carDensity = 4;
+		road.totalActiveTiles = 3;
+		road.twoWay = gm.twoWay;
+		GameObject start = Tile("StartTile");
+		start.GetComponent<HighwayPathScript>().firstTile = true;
+		road.currentTile = start;
+		road.deliveryEndTile = Tile("DeliveryEndTile");
+		GameObject box = Under(road.deliveryEndTile, "DeliveryBox");
+		box.tag = "DeliveryBox";
+		box.transform.localPosition = new Vector3(gm.twoWay ? 2 : 0, 0, 60);
+		var drop = box.AddComponent<BoxCollider>();
+		drop.isTrigger = true;
+		drop.size = new Vector3(6, 2, 30);
+		box.AddComponent<MeshFilter>();
+		box.AddComponent<DeliveryBox>().boxes = new[] { new Mesh { name = "Box" }, new Mesh { name = "BoxOpen" } };
+		road.deliveryEndTile.SetActive(false);
+		// The ghost plays the saved points back linearly
+		Wire(new GameObject("ReplayGhost").AddComponent<ReplayController>()).rayWinterlich = false;
+	}
+
+	/// <summary>What every riding level and the hospital share: the sun, the clean respawn
+	/// point, the HUD and the bike.</summary>
+	static void RideBasics()
+	{
 		GameObject sun = new GameObject("Sun") { tag = "Sun" };
 		sun.AddComponent<Light>().intensity = 1.2f;
 		Under(sun, "Thunder").AddComponent<WeatherScript>();
@@ -42,23 +73,41 @@ public static partial class Scenes
 		var guiScript = gui.AddComponent<GameGUIScript>();
 		guiScript.disableContainer = hud.transform.Find("DisableContainer").gameObject;
 		Wire(guiScript);
-
 		Bike();
+	}
 
-		var road = new GameObject("HighwayPathManager").AddComponent<HighwayPathManager>();
-		road.tilePrefabs = new[] { Tile("StraightTileLOD", 0), Tile("LeftTurnTileLOD", -90), Tile("HalfLeftTurnTileLOD", -45),
-			Tile("RightTurnTileLOD", 90), Tile("HalfRightTurnTileLOD", 45), Tile("StraightTileTunnel", 0) }.Select(Host.Prefab).ToArray();
-		road.carPrefabs = new[] { Host.Prefab(Car("Sedan", 22f)), Host.Prefab(Car("Van", 18f)) };
-		road.startTiles = 3;
-		road.startCars = 60;
-		road.carDensity = 4;
-		road.totalActiveTiles = 3;
-		road.twoWay = gm.twoWay;
-		GameObject start = Tile("StartTile", 0);
-		start.GetComponent<HighwayPathScript>().firstTile = true;
-		road.currentTile = start;
-		road.deliveryEndTile = Tile("DeliveryEndTile", 0);
-		road.deliveryEndTile.SetActive(false);
+	/// <summary>The hospital after a run: the results board, the patient's X-ray, the menu and
+	/// the room (hospital or cafe), over the ride's basics.</summary>
+	static void Hospital()
+	{
+		RideBasics();
+		var menu = new GameObject("HospitalMenu");
+		menu.AddComponent<Canvas>();
+		var hospital = menu.AddComponent<HospitalScript>();
+		hospital.hospitalButtonsOriginalColor = Color.white;
+		hospital.hospitalButtonsDisabledColor = Color.grey;
+		Under(menu, "Title").AddComponent<Text>().text = "Get well soon";
+		foreach (string button in new[] { "Restart Button", "Main Menu Button", "Showroom Button", "Share Button", "Empty Button" })
+			Under(Under(menu, button).AddComponent<Button>().gameObject, button + " Text").AddComponent<Text>().text = button.Replace(" Button", "");
+		var board = new GameObject("Leaderboard").AddComponent<Leaderboard>();
+		board.HospitalMenu = menu;
+		board.ScreenShotCode = new GameObject("ScreenShotCode");
+		board.ScreenShotCode.AddComponent<DemoScript>();
+		board.distanceCreditMultiplier = 100f;
+		board.avgSpeedCreditMultiplier = 10f;
+		board.highSpeedCreditMultiplier = 5f;
+		board.wheelieCreditMultiplier = 10f;
+		board.overtakesCreditMultiplier = 50f;
+		Wire(board);
+		board.runStatsPanel.AddComponent<RectTransform>();
+		board.tvPanel.AddComponent<RectTransform>();
+		var patient = new GameObject("Patient").AddComponent<HospitalPatientScript>();
+		patient.Leaderboard = board.gameObject;
+		var xray = patient.gameObject.AddComponent<SkinnedMeshRenderer>();
+		xray.sharedMesh = new Mesh { name = "Patient" };
+		xray.sharedMesh.blendShapeNames.AddRange(new[] { "LeftHand", "RightHand", "LeftLeg", "RightLeg" });
+		Wire(patient);
+		Wire(new GameObject("GameOverBackGround").AddComponent<GameOverBackGroundChooser>());
 	}
 
 	/// <summary>The player's bike: child 0 the wheelie pivot with the body (ragdoll, camera rig,
@@ -71,6 +120,7 @@ public static partial class Scenes
 		root.AddComponent<Rigidbody>().useGravity = false;
 		root.AddComponent<AudioSource>();
 		root.AddComponent<MotorycleInputScript>();
+		Wire(root.AddComponent<ReplayController>(), new GameObject("ReplayMaterials"));
 		var hit = root.AddComponent<BoxCollider>();
 		hit.size = new Vector3(0.8f, 1.2f, 2f);
 		hit.center = new Vector3(0, 0.6f, 0);
@@ -100,8 +150,9 @@ public static partial class Scenes
 
 	/// <summary>A road piece: child 0 the road (end marker and wrong-way barrier, sides,
 	/// respawn point), child 1 same-way car spawn points, child 2 oncoming ones, then a parking
-	/// bay trigger (and a tunnel). Turns end turned by their angle.</summary>
-	static GameObject Tile(string name, int angle)
+	/// bay trigger (and a tunnel). Pieces are laid straight: the turns keep their names, which
+	/// the game's bookkeeping reads, but no art bends them.</summary>
+	static GameObject Tile(string name)
 	{
 		// Spawn points sit in the lanes HighwayPathManager gives spawn point j
 		gameManagerSingleton gm = gameManagerSingleton.Instance;
@@ -116,9 +167,7 @@ public static partial class Scenes
 		GameObject road = Under(tile, "Road");
 		GameObject ends = Under(road, "Ends");
 		GameObject end = Under(ends, "End");
-		float turn = angle * Mathf.Deg2Rad;
-		end.transform.localPosition = new Vector3(TileLength / 2 * (1 - Mathf.Cos(turn)) * Mathf.Sign(angle), 0, angle == 0 ? TileLength : TileLength / 2 * (1 + Mathf.Abs(Mathf.Sin(turn))));
-		end.transform.localRotation = Quaternion.Euler(0, angle, 0);
+		end.transform.localPosition = new Vector3(0, 0, TileLength);
 		GameObject hose = Under(ends, "WrongWayHose");
 		hose.tag = "WrongWayHose";
 		hose.transform.localPosition = new Vector3(0, 1, -6);

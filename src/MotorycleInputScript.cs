@@ -737,7 +737,7 @@ public class MotorycleInputScript : MonoBehaviour {
                         } else {
                                 ohNoWeCrashed();
                         }
-                } else if (t == "DeliveryBox" && speed == 0) {
+                } else if (t == "DeliveryBox" && speed == 0 && !gameManagerSingleton.Instance.missionCompleted) {
                         Debug.Log("Mission Completed");
                         gameManagerSingleton.Instance.missionCompleted = true;
                         gameManagerSingleton.Instance.missionFailed = false;
