@@ -20,6 +20,7 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
 	{
 		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop }, { "Hospital", Hospital }, { "Cafe", Hospital },
+		{ "AvatarConfiguration", AvatarConfiguration }, { "PhotoStudio", PhotoStudio },
 	};
 
 	/// <summary>Sets the host's scene table; a scene with no builder loads empty; from Desert on each is a track.</summary>
@@ -83,6 +84,11 @@ public static partial class Scenes
 		gm.creditsScreen.gameObject.AddComponent<creditsScript>().credits = gm.creditsScreen.transform.Find("CreditsRoll");
 		new GameObject("AlphaToProduction").AddComponent<AlphaToProductionEnabler>();
 		RidePrefabs(gm);
+		Color[] palette = { Color.white, Color.black, Color.red, Color.blue };
+		gm.hairColor = gm.skinColor = gm.shirtColor = gm.shoeColor = gm.pantsColor = gm.jacketColor = gm.helmetColor = palette;
+		gm.mHairLength = gm.fHairLength = 3;
+		gm.mBrowlength = gm.fBrowLength = 2;
+		gm.mFacialHairLength = 2;
 	}
 
 	/// <summary>A bike prefab: child 0 the part categories with their variants, child 1 the
@@ -137,7 +143,7 @@ public static partial class Scenes
 	// MAIN MENU =============================================================================
 	static void MainMenu()
 	{
-		Wire(new GameObject("StartMenu").AddComponent<menuscript>());
+		Wire(new GameObject("StartMenu").AddComponent<menuscript>()).gameObject.AddComponent<baseMenuScript>();
 		new GameObject("Bundle ID").AddComponent<Text>();
 		new GameObject("PlayFab ID").AddComponent<Text>();
 	}
@@ -204,6 +210,52 @@ public static partial class Scenes
 		var spawner = new GameObject("motoSpawner").AddComponent<MotoSpawner>();
 		spawner.mainCol = spawner.secCol = spawner.detCol = spawner.frmCol = Color.white;
 		return spawner;
+	}
+
+	// AVATAR ================================================================================
+	/// <summary>The avatar's root holds the brow, facial hair and hair items in that order, then
+	/// the avatar itself with its body mesh and named materials.</summary>
+	static void AvatarConfiguration()
+	{
+		GameObject root = new GameObject("AvatarRoot");
+		foreach (string item in new[] { "Brows A", "Brows B", "Beard", "Moustache", "Short Hair", "Long Hair", "Bald" }) Under(root, item);
+		GameObject avatar = Under(root, "Avatar");
+		avatar.tag = "Avatar";
+		var body = avatar.AddComponent<SkinnedMeshRenderer>();
+		body.sharedMesh = new Mesh { name = "Body" };
+		body.sharedMesh.blendShapeNames.AddRange(new[] { "Arms", "Chest", "Belly", "Legs" });
+		body.sharedMaterials = new[] { "mplouza", "flesh", "Shoes", "Panteloni", "hair", "jacket" }.Select(n => new Material(n)).ToArray();
+		avatar.AddComponent<AvatarScript>();
+		var configurator = new GameObject("AvatarConfigurator").AddComponent<AvatarConfigurator>();
+		Wire(configurator);
+		foreach (Slider slider in new[] { configurator.armSlider, configurator.chestSlider, configurator.bellySlider, configurator.legSlider }) slider.maxValue = 100f;
+		var select = new GameObject("CharacterSelect").AddComponent<CharacterSelect>();
+		select.CharactersAvailable = new[] { avatar };
+	}
+
+	// PHOTO STUDIO ==========================================================================
+	static void PhotoStudio()
+	{
+		Spawner();
+		GameObject rig = new GameObject("CameraContainer");
+		rig.transform.position = new Vector3(0, 1, -5);
+		GameObject main = Under(rig, "StudioCamera");
+		main.tag = "MainCamera";
+		main.AddComponent<Camera>();
+		Wire(main.AddComponent<PhotoStudioCamera>());
+		var orbit = main.AddComponent<cameraRotatescript>();
+		orbit.target = GameObject.Find("motoSpawner");
+		orbit.zoomEnabled = true;
+		Wire(orbit).zoomSlider.maxValue = 7f;
+		orbit.zoomSlider.value = 4f;
+		var switcher = new GameObject("CameraSwitcher").AddComponent<cameraSwitcher>();
+		switcher.cameraArray = new[] { "Street", "Pier", "Field" }.Select(n => { GameObject c = Under(switcher.gameObject, n); c.AddComponent<Camera>(); return c; }).ToArray();
+		Wire(switcher);
+		var shots = new GameObject("ScreenShots");
+		shots.AddComponent<AudioSource>();
+		shots.AddComponent<HiResScreenShots>();
+		new GameObject("GUI") { tag = "GUI" }.AddComponent<Canvas>();
+		new GameObject("WaterMark") { tag = "WaterMark" };
 	}
 
 	// HELPERS ===============================================================================

@@ -74,6 +74,9 @@ public static partial class Scenes
 		guiScript.disableContainer = hud.transform.Find("DisableContainer").gameObject;
 		Wire(guiScript);
 		Bike();
+		var shots = new GameObject("ScreenShots");
+		shots.AddComponent<AudioSource>();
+		shots.AddComponent<HiResScreenShots>();
 	}
 
 	/// <summary>The hospital after a run: the results board, the patient's X-ray, the menu and

@@ -107,8 +107,7 @@ public class AvatarScript : MonoBehaviour
 			facialHairLength = 0;
 		}
 
-		// Materials are matched by exact name; any other material keeps its colour. The jacket
-		// name checked here differs from the one in TestColor.
+		// Materials are matched by exact name; any other material keeps its colour.
 		foreach(Material mat in skinnedMeshRenderer.sharedMaterials)
 		{
 			if(mat.name == "mplouza")
@@ -131,7 +130,7 @@ public class AvatarScript : MonoBehaviour
 			{
 				mat.color = gameManagerSingleton.Instance.hairColor[hairColor];
 			}
-			else if(mat.name == "jackegt")
+			else if(mat.name == "jacket")
 			{
 				mat.color = gameManagerSingleton.Instance.jacketColor[jacketColor];
 			}

@@ -40,6 +40,12 @@ public class HiResScreenShots : MonoBehaviour {
 		takeHiResShot = true;
 	}
 
+	void LateUpdate() {
+		if (takeHiResShot) {
+			StartCoroutine(ScreenCapture());
+		}
+	}
+
 	IEnumerator ScreenCapture() {
 		Screen_Shot_File_Name = "../cafescreenshots/" + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
 		// Continues only once the frame has finished rendering.
