@@ -113,13 +113,17 @@ public static partial class Scenes
 		Wire(new GameObject("GameOverBackGround").AddComponent<GameOverBackGroundChooser>());
 	}
 
+	/// <summary>How far the first lane of each way lies from the middle of a two-way road: a
+	/// tight road is narrow.</summary>
+	static float Kerb(gameManagerSingleton gm) { return gm.tightTrack ? 1.2f : 2f; }
+
 	/// <summary>The player's bike: child 0 the wheelie pivot with the body (ragdoll, camera rig,
 	/// the bike spawner, gearbox, horn and intake sounds), then rain, snow, shadow, the road
 	/// spawner collider and the car destroyer.</summary>
 	static void Bike()
 	{
 		var root = new GameObject("MotorcycleControlPrefab") { tag = "Player" };
-		root.transform.position = new Vector3(gameManagerSingleton.Instance.twoWay ? 2 : 0, 0.5f, 10);
+		root.transform.position = new Vector3(gameManagerSingleton.Instance.twoWay ? Kerb(gameManagerSingleton.Instance) : 2, 0.5f, 10);
 		root.AddComponent<Rigidbody>().useGravity = false;
 		root.AddComponent<AudioSource>();
 		root.AddComponent<MotorycleInputScript>();
@@ -184,9 +188,9 @@ public static partial class Scenes
 		for (int j = 0; j < 12; j++)
 		{
 			int lane = lanes == 3 ? j % 3 - 1 : lanes == 2 ? twoLanes[j % 9] : 0;
-			Under(same, "Spawn" + j).transform.localPosition = new Vector3(gm.twoWay ? 2 + 4 * lane : lanes == 3 ? 4 * lane : 4 * lane - 2, 0, 40 + 20 * j);
+			Under(same, "Spawn" + j).transform.localPosition = new Vector3(gm.twoWay ? Kerb(gm) + 4 * lane : lanes == 3 ? 4 * lane : 4 * lane - 2, 0, 40 + 20 * j);
 			var back = Under(oncoming, "Spawn" + j);
-			back.transform.localPosition = new Vector3(-2 - 4 * (lanes == 2 ? twoLanes[j % 9] : 0), 0, 60 + 20 * j);
+			back.transform.localPosition = new Vector3(-Kerb(gm) - 4 * (lanes == 2 ? twoLanes[j % 9] : 0), 0, 60 + 20 * j);
 			back.transform.localRotation = Quaternion.Euler(0, 180, 0);
 		}
 		GameObject parking = Under(tile, "ParkingTrigger");
@@ -226,7 +230,8 @@ public static partial class Scenes
 		shell.center = new Vector3(0, 0.75f, 0);
 		GameObject visual = Under(car, "Visual");
 		GameObject mesh = Under(Under(visual, "Body"), "Mesh");
-		mesh.AddComponent<MeshFilter>().mesh = new Mesh { name = name, bounds = new Bounds(Vector3.zero, new Vector3(1.8f, 4.5f, 1.5f)) };
+		// The model's bounds reach out to its mirrors: 3.3 wide, 4.5 long
+		mesh.AddComponent<MeshFilter>().mesh = new Mesh { name = name, bounds = new Bounds(Vector3.zero, new Vector3(3.3f, 4.5f, 1.5f)) };
 		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material("car body");
 		foreach (string part in new[] { "LeftBlinker", "RightBlinker", "RearLights", "Randomizer" }) Under(mesh, part).AddComponent<MeshRenderer>();
 		foreach (string part in new[] { "PropWheels", "ActiveWheels", "Shadow" }) Under(visual, part);
@@ -234,7 +239,8 @@ public static partial class Scenes
 		mirrors.tag = "CarMirrorFlipContainer";
 		var pass = mirrors.AddComponent<BoxCollider>();
 		pass.isTrigger = true;
-		pass.size = new Vector3(8f, 1.5f, 1f);
+		pass.size = new Vector3(3.8f, 1.5f, 3f);
+		mirrors.AddComponent<mirrorFlipScript>();
 		Under(car, "DriversEyes");
 		Under(car, "Horn").AddComponent<AudioSource>();
 		GameObject ahead = Under(car, "TooClose");

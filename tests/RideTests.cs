@@ -129,6 +129,7 @@ public class CrashTests
 		Host.Run(0.5f);
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
+		Host.Run(9f);
 		SteerIntoOncomingTraffic(bike);
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.False(GameObject.Find("DisableContainer") != null);
