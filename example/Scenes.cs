@@ -20,7 +20,7 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
 	{
 		{ "Prime", Prime }, { "MainMenu", MainMenu }, { "ShowRoom", ShowRoom }, { "Garage", Garage }, { "PaintShop", PaintShop }, { "Hospital", Hospital }, { "Cafe", Hospital },
-		{ "AvatarConfiguration", AvatarConfiguration }, { "PhotoStudio", PhotoStudio },
+		{ "AvatarConfiguration", AvatarConfiguration }, { "PhotoStudio", PhotoStudio }, { "Serres", Serres },
 	};
 
 	/// <summary>Sets the host's scene table; a scene with no builder loads empty; from Desert on each is a track.</summary>
@@ -89,6 +89,28 @@ public static partial class Scenes
 		gm.mHairLength = gm.fHairLength = 3;
 		gm.mBrowlength = gm.fBrowLength = 2;
 		gm.mFacialHairLength = 2;
+		gm.NPCPrefabs = new[] { Host.Prefab(Pedestrian()) };
+		gm.initialNPCs = 3;
+		var parked = new GameObject("ParkedCar") { tag = "ParkedCar" };
+		parked.AddComponent<BoxCollider>().isTrigger = true;
+		gm.ParkedCarPrefabs = new[] { Host.Prefab(parked) };
+		gm.initialParkedCars = 2;
+	}
+
+	/// <summary>A pedestrian: its root holds the animated body (stupidUmanLOD) with a
+	/// skinned mesh whose hair takes a colour, and a bone with a rigidbody.</summary>
+	static GameObject Pedestrian()
+	{
+		var root = new GameObject("Pedestrian");
+		GameObject body = Under(root, "Body");
+		body.AddComponent<Animator>();
+		Under(body, "Mesh").AddComponent<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material("hair"), new Material("skin") };
+		GameObject bone = Under(body, "Hips");
+		bone.tag = "HumanBones";
+		bone.AddComponent<Rigidbody>().isKinematic = true;
+		bone.AddComponent<BoxCollider>().isTrigger = true;
+		body.AddComponent<stupidUmanLOD>();
+		return root;
 	}
 
 	/// <summary>A bike prefab: child 0 the part categories with their variants, child 1 the
@@ -119,7 +141,8 @@ public static partial class Scenes
 			string[] variants = { "Stock", "Sport", "Race" };
 			for (int v = 0; v < variants.Length; v++)
 			{
-				var info = Under(category, categories[c] + " " + variants[v]).AddComponent<BikePartInfo>();
+				string part = categories[c] == "Mirrors" ? new[] { "Stock Mirrors", "Bar End Mirrors", "No Mirrors" }[v] : categories[c] + " " + variants[v];
+				var info = Under(category, part).AddComponent<BikePartInfo>();
 				info.partCategory = c;
 				info.partCompany = v == 0 ? "Moto" : "Speedline";
 				info.partName = variants[v] + " " + categories[c];
@@ -127,6 +150,16 @@ public static partial class Scenes
 				info.partPrice = 400 * v;
 				info.partLevel = v;
 				info.gameObject.AddComponent<MeshRenderer>();
+				if (categories[c] == "HandleBars")
+				{
+					Under(info.gameObject, "MirrorPos").transform.localPosition = new Vector3(0.3f + 0.1f * v, 0.1f, 0.05f);
+					Under(info.gameObject, "GripEndMirrorPos").transform.localPosition = new Vector3(0.4f, 0, 0);
+				}
+				if (categories[c] == "Mirrors")
+				{
+					info.gameObject.AddComponent<MirrorScript>().gripEndMirror = v == 1;
+					if (v < 2) info.gameObject.AddComponent<actualMirrorScript>();
+				}
 			}
 		}
 		GameObject frame = Under(bike, "Frame");
@@ -144,6 +177,8 @@ public static partial class Scenes
 	static void MainMenu()
 	{
 		Wire(new GameObject("StartMenu").AddComponent<menuscript>()).gameObject.AddComponent<baseMenuScript>();
+		new GameObject("MenuCamera").AddComponent<accelerometerCameraTest>();
+		new GameObject("MenuRider").AddComponent<headMovementScript>();
 		new GameObject("Bundle ID").AddComponent<Text>();
 		new GameObject("PlayFab ID").AddComponent<Text>();
 	}
@@ -161,6 +196,35 @@ public static partial class Scenes
 		var tracks = new GameObject("TrackSelection");
 		tracks.AddComponent<Canvas>();
 		Wire(tracks.AddComponent<trackSelect>());
+		var padlock = Under(tracks, "DesertPadlock").AddComponent<animatedPadlockScript>();
+		padlock.gameObject.AddComponent<Image>();
+		padlock.padlockSprite = Enumerable.Range(0, 4).Select(i => new Sprite { name = "Padlock" + i }).ToArray();
+		GameObject camera = new GameObject("ShowRoomCamera");
+		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(0, 1.5f, -5);
+		Under(camera, "NarrowScreenSpot").transform.position = new Vector3(0, 2, -7);
+		camera.AddComponent<aspectRatioCameraPositioner>();
+		var spot = new GameObject("Spotlight");
+		spot.transform.position = new Vector3(3, 4, 3);
+		spot.AddComponent<Light>();
+		spot.AddComponent<LookAtScript>().target = GameObject.Find("motoSpawner").transform;
+		Under(menu, "Arrow").AddComponent<AnimatedArrow>();
+		var list = new GameObject("MotoListContainer").AddComponent<MotoListContainer>();
+		list.motorcycleList = gameManagerSingleton.Instance.motorcycleList;
+	}
+
+	// THE DEMO RIDE (Serres): a track watched by a panning camera, then the showroom.
+	static void Serres()
+	{
+		Track();
+		GameObject demo = new GameObject("DemoCamera");
+		var pan = demo.AddComponent<CameraPanScript>();
+		pan.panSpeedZ = 0.5f;
+		GameObject lens = Under(demo, "Lens");
+		lens.AddComponent<Camera>();
+		lens.AddComponent<cameraHover>().variance = 0.01f;
+		Wire(demo.AddComponent<ImmersiveDemoScript>());
+		new GameObject("DemoRider").AddComponent<userInputScript>();
 	}
 
 	// GARAGE ================================================================================

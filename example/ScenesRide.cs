@@ -54,6 +54,44 @@ public static partial class Scenes
 		road.deliveryEndTile.SetActive(false);
 		// The ghost plays the saved points back linearly
 		Wire(new GameObject("ReplayGhost").AddComponent<ReplayController>()).rayWinterlich = false;
+		Scenery(gm);
+	}
+
+	/// <summary>Roadside props: a river, a subway line with its train, a gas station, a bump
+	/// that pushes the bike up, and a trigger that follows the bike.</summary>
+	static void Scenery(gameManagerSingleton gm)
+	{
+		var river = new GameObject("River");
+		river.AddComponent<MeshFilter>().mesh = new Mesh { name = "Water", vertices = Enumerable.Range(0, 16).Select(i => new Vector3(i % 4, 0, i / 4)).ToArray() };
+		river.AddComponent<RiverScriptLive>();
+		river.AddComponent<RiverOnOff>();
+		var line = new GameObject("Subway");
+		line.transform.position = new Vector3(40, 0, 200);
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject wagon = Under(line, "Wagon" + i);
+			wagon.transform.localPosition = new Vector3(0, 0, 20 * i);
+			Under(wagon, "Body").AddComponent<MeshRenderer>();
+			wagon.AddComponent<SubwayCar>();
+			wagon.AddComponent<Rigidbody>().isKinematic = true;
+			wagon.AddComponent<BoxCollider>().size = new Vector3(3, 3, 18);
+		}
+		line.AddComponent<TrainSpawnerScript>().delay = 1f;
+		foreach (var (name, z) in new[] { ("ShowSubway", 150f), ("HideSubway", 0f) })
+		{
+			var gate = new GameObject(name).AddComponent<BoxCollider>();
+			gate.isTrigger = true;
+			gate.size = new Vector3(10, 10, 2);
+			gate.transform.position = new Vector3(40, 0, z);
+		}
+		var station = new GameObject("GasStation").AddComponent<MeshRenderer>();
+		station.sharedMaterials = new[] { new Material("Gas Station"), new Material("Gas Sign") };
+		station.gameObject.AddComponent<GasStationMaterialSwitcher>();
+		var bump = new GameObject("Bump") { tag = "RoadLowerLimit" }.AddComponent<BoxCollider>();
+		bump.isTrigger = true;
+		bump.size = new Vector3(26, 1, 2);
+		bump.transform.position = new Vector3(0, 0.5f, 60);
+		new GameObject("BikeTrigger").AddComponent<motorcycleExternalTriggerScript>();
 	}
 
 	/// <summary>What every riding level and the hospital share: the sun, the clean respawn
@@ -63,6 +101,7 @@ public static partial class Scenes
 		GameObject sun = new GameObject("Sun") { tag = "Sun" };
 		sun.AddComponent<Light>().intensity = 1.2f;
 		Under(sun, "Thunder").AddComponent<WeatherScript>();
+		Wire(sun.AddComponent<ambienceScript>());
 		new GameObject("CleanRespawn").transform.position = new Vector3(0, 0.5f, 10);
 
 		GameObject gui = new GameObject("Game GUI");
@@ -70,6 +109,9 @@ public static partial class Scenes
 		GameObject hud = Under(gui, "HUD");
 		Under(hud, "DisableContainer");
 		Under(hud, "Wheelie").AddComponent<Button>();
+		var rev = Under(hud, "Tachometer").AddComponent<tachometer>();
+		rev.analog = false;
+		rev.digitalTachometer = Under(rev.gameObject, "TachometerFill").AddComponent<Image>();
 		var guiScript = gui.AddComponent<GameGUIScript>();
 		guiScript.disableContainer = hud.transform.Find("DisableContainer").gameObject;
 		Wire(guiScript);
@@ -153,6 +195,9 @@ public static partial class Scenes
 		spawner.tag = "RoadSpawner";
 		spawner.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1f, 2f);
 		Under(root, "CarDestroyer").AddComponent<SphereCollider>().isTrigger = true;
+		Under(root, "Headlight").AddComponent<Light>().enabled = false;
+		root.AddComponent<PushBikeUpwards>();
+		eyes.AddComponent<CameraLayers>();
 	}
 
 	/// <summary>A road piece: child 0 the road (end marker and wrong-way barrier, sides,
@@ -207,6 +252,10 @@ public static partial class Scenes
 			inside.isTrigger = true;
 			inside.center = new Vector3(0, 2, TileLength / 2);
 			inside.size = new Vector3(26, 4, TileLength / 2);
+			GameObject lights = Under(tunnel, "TunnelLights");
+			Under(lights, "DayLights");
+			Under(lights, "RainLights");
+			lights.AddComponent<TunnelLightScript>();
 		}
 		return tile;
 	}
@@ -241,6 +290,9 @@ public static partial class Scenes
 		pass.isTrigger = true;
 		pass.size = new Vector3(3.8f, 1.5f, 3f);
 		mirrors.AddComponent<mirrorFlipScript>();
+		GameObject driver = Under(visual, "Driver");
+		driver.AddComponent<SkinnedMeshRenderer>();
+		driver.AddComponent<carDriverAnim>();
 		Under(car, "DriversEyes");
 		Under(car, "Horn").AddComponent<AudioSource>();
 		GameObject ahead = Under(car, "TooClose");

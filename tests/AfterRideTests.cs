@@ -9,8 +9,8 @@ public class AfterRideTests
 {
 	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
 
-	/// <summary>An Endless run on the Canyon from track selection, ended by a crash into
-	/// oncoming traffic and a declined revive.</summary>
+	/// <summary>An Endless run on the Canyon from track selection, ended by a crash and a
+	/// declined revive.</summary>
 	static MotorycleInputScript EndlessRunToHospital(gameManagerSingleton gm)
 	{
 		TestHost.Load("ShowRoom");
@@ -22,10 +22,8 @@ public class AfterRideTests
 		Host.Run(0.5f);
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(9f);
-		Host.Tilt(-0.6f);
-		TestHost.RunUntil(() => bike.playerCrash, 4f);
-		Host.Tilt(0f);
+		Host.Run(6f);
+		CrashTests.StopInTheLane(bike);
 		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
 		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
 		gui.SkipResumeWithVideo();

@@ -113,11 +113,13 @@ public class CrashTests
 {
 	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
 
-	static void SteerIntoOncomingTraffic(MotorycleInputScript bike)
+	/// <summary>Stops the bike in its lane: the cars the road piece spawns behind it run into it.</summary>
+	internal static void StopInTheLane(MotorycleInputScript bike)
 	{
-		Host.Tilt(-0.6f);
-		TestHost.RunUntil(() => bike.playerCrash, 4f);
-		Host.Tilt(0f);
+		TestHost.Press("Game GUI", "AcceleratorRelease");
+		TestHost.Press("Game GUI", "BrakePress");
+		TestHost.RunUntil(() => bike.playerCrash, 20f);
+		TestHost.Press("Game GUI", "BrakeRelease");
 	}
 
 	[Fact]
@@ -129,8 +131,8 @@ public class CrashTests
 		Host.Run(0.5f);
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
-		Host.Run(9f);
-		SteerIntoOncomingTraffic(bike);
+		Host.Run(6f);
+		StopInTheLane(bike);
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.False(GameObject.Find("DisableContainer") != null);
 		TestHost.RunUntil(() => !bike.playerCrash, 4f);
@@ -156,8 +158,8 @@ public class CrashTests
 		Host.Run(0.5f);
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(9f);
-		SteerIntoOncomingTraffic(bike);
+		Host.Run(6f);
+		StopInTheLane(bike);
 		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
 		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
 		Assert.True(gui.endRunShortcut.activeSelf);
@@ -184,8 +186,8 @@ public class CrashTests
 		Host.Run(0.5f);
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(9f);
-		SteerIntoOncomingTraffic(bike);
+		Host.Run(6f);
+		StopInTheLane(bike);
 		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
 		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
 		gui.SkipResumeWithVideo();
