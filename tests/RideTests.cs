@@ -104,8 +104,58 @@ public class RideTests
 		Host.Run(0.5f);
 		Assert.Equal("Time Left", TestHost.Text("timeTitleText").text);
 		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(9f);
+		Host.Run(5f);
 		Assert.EndsWith("Mph", TestHost.Text("speedText").text);
+		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 95f);
+		Assert.True(GamePlayerPrefs.GetFloat("TimeTrialDistance", 0f) > 1f);
+		Host.Frame();
+		Assert.Equal("Time Trial", TestHost.Text("roomTitle").text);
+	}
+
+	[Fact]
+	public void WheeliesOnlyOnceUnlockedAndHornSlideAndTouchControls()
+	{
+		gameManagerSingleton gm = Ride("CanyonTwoWayFR");
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(3f);
+		Assert.False(bike.WheelieButtonEnabled);
+		GameObject.Find("motoSpawner").transform.GetChild(0).GetComponent<motoStatsScript>().SaveDistance(15f);
+		gm.SteeringInputButtonText.text = "SLIDE";
+		TestHost.Load("MainMenu");
+		TestHost.Press("StartMenu", "CanyonTwoWayFR");
+		Host.Run(0.5f);
+		bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		TestHost.RunUntil(() => bike.WheelieButtonEnabled, 5f);
+		Assert.True(GameObject.Find("Wheelie") != null);
+		TestHost.Press("Game GUI", "WheeliePress");
+		Assert.True(bike.wheelie);
+		Assert.Equal(60f, bike.wheelieAngle);
+
+		TestHost.Press("Game GUI", "HornPress");
+		Host.Frame();
+		Assert.True(bike.hornEffectArea.activeSelf);
+		Assert.True(Vector3.Distance(bike.transform.position, bike.hornEffectTransform.position) < 1f);
+		TestHost.Press("Game GUI", "HornRelease");
+		Assert.False(bike.hornEffectArea.activeSelf);
+
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		Assert.True(gui.SlideButtons.activeSelf && !gui.TiltButtons.activeSelf);
+		gui.TiltSlider.maxValue = 1f;
+		gui.TiltSlider.value = 0.4f;
+		Host.Run(0.2f);
+		Assert.Equal(0.4f, bike.tiltSliderValue);
+
+		gm.SteeringInputButtonText.text = "TOUCH";
+		TestHost.Load("MainMenu");
+		TestHost.Press("StartMenu", "CanyonTwoWayFR");
+		Host.Run(0.5f);
+		bike = Bike();
+		TestHost.Press("Game GUI", "TouchLeftPress");
+		Host.Run(0.5f);
+		Assert.True(bike.touchLeft);
+		Assert.True(bike.touchSliderValue < 0f);
 	}
 }
 
