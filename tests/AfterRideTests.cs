@@ -13,19 +13,7 @@ public class AfterRideTests
 	/// declined revive.</summary>
 	static MotorycleInputScript EndlessRunToHospital(gameManagerSingleton gm)
 	{
-		TestHost.Load("ShowRoom");
-		gm.OpenTrackSelection();
-		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("Endless");
-		tracks.StartTrack("Canyon");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
-		Host.Run(0.5f);
-		MotorycleInputScript bike = Bike();
-		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(6f);
-		CrashTests.StopInTheLane(bike);
-		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
-		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		var (bike, gui) = CrashTests.EndlessCrash(gm);
 		gui.SkipResumeWithVideo();
 		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 3f);
 		Host.Frame();

@@ -163,6 +163,26 @@ public class CrashTests
 {
 	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
 
+	/// <summary>An Endless run on the Canyon from track selection, up to the revive offer after
+	/// its crash.</summary>
+	internal static (MotorycleInputScript, GameGUIScript) EndlessCrash(gameManagerSingleton gm)
+	{
+		TestHost.Load("ShowRoom");
+		gm.OpenTrackSelection();
+		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
+		tracks.ChooseMode("Endless");
+		tracks.StartTrack("Canyon");
+		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(6f);
+		StopInTheLane(bike);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		return (bike, gui);
+	}
+
 	/// <summary>Stops the bike in its lane: the cars the road piece spawns behind it run into it.</summary>
 	internal static void StopInTheLane(MotorycleInputScript bike)
 	{
@@ -199,19 +219,7 @@ public class CrashTests
 	{
 		gameManagerSingleton gm = TestHost.StartGame();
 		gm.SingleConfirmDisable();
-		TestHost.Load("ShowRoom");
-		gm.OpenTrackSelection();
-		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("Endless");
-		tracks.StartTrack("Canyon");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
-		Host.Run(0.5f);
-		MotorycleInputScript bike = Bike();
-		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(6f);
-		StopInTheLane(bike);
-		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
-		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		var (bike, gui) = EndlessCrash(gm);
 		Assert.True(gui.endRunShortcut.activeSelf);
 
 		gui.ResumeWithVideo();
@@ -227,19 +235,7 @@ public class CrashTests
 		gm.SingleConfirmDisable();
 		GamePlayerPrefs.SetFloat("TotalDistance", 3f);
 		GamePlayerPrefs.SetFloat("TotalDistanceBackup", 500f);
-		TestHost.Load("ShowRoom");
-		gm.OpenTrackSelection();
-		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("Endless");
-		tracks.StartTrack("Canyon");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
-		Host.Run(0.5f);
-		MotorycleInputScript bike = Bike();
-		TestHost.Press("Game GUI", "AcceleratorPress");
-		Host.Run(6f);
-		StopInTheLane(bike);
-		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
-		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		var (bike, gui) = EndlessCrash(gm);
 		gui.SkipResumeWithVideo();
 		Assert.Equal(bike.distanceRiden, GamePlayerPrefs.GetFloat("TopDistance", 0f));
 		Assert.Equal(1, GamePlayerPrefs.GetInt("NewTopDistance", 0));
