@@ -55,6 +55,7 @@ public static partial class Scenes
 		// The ghost plays the saved points back linearly
 		Wire(new GameObject("ReplayGhost").AddComponent<ReplayController>()).rayWinterlich = false;
 		Scenery(gm);
+		new GameObject("CarManager").AddComponent<carManagerScript>();
 	}
 
 	/// <summary>Roadside props: a river, a subway line with its train, a gas station, a bump
@@ -284,6 +285,12 @@ public static partial class Scenes
 		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material("car body");
 		foreach (string part in new[] { "LeftBlinker", "RightBlinker", "RearLights", "Randomizer" }) Under(mesh, part).AddComponent<MeshRenderer>();
 		foreach (string part in new[] { "PropWheels", "ActiveWheels", "Shadow" }) Under(visual, part);
+		GameObject axle = Under(visual.transform.Find("ActiveWheels").gameObject, "Axle");
+		axle.AddComponent<axleScript>();
+		Under(axle, "Wheel").AddComponent<MeshFilter>();
+		GameObject trim = Under(mesh, "Trim");
+		trim.AddComponent<MeshRenderer>();
+		trim.AddComponent<CarTextureInheritScript>();
 		GameObject mirrors = Under(visual, "MirrorFlipContainer");
 		mirrors.tag = "CarMirrorFlipContainer";
 		var pass = mirrors.AddComponent<BoxCollider>();

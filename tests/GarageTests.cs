@@ -68,6 +68,13 @@ public class GarageTests
 		Host.Frame();
 		Assert.Equal("EXHAUST", TestHost.Text("upgradeCategoryText").text);
 		Assert.Equal("Stock", TestHost.Text("upgradeStageText").text);
+		var upgrader = GameObject.Find("PartsCanvas").GetComponent<upgraderScript>();
+		Assert.Same(upgrader.exhaustCamera, upgrader.activeCamera);
+		Assert.False(upgrader.leftCustomizeArrow.GetComponent<UnityEngine.UI.Button>().interactable);
+		upgrader.CameraToggle();
+		Assert.Same(upgrader.customizeCamera, upgrader.activeCamera);
+		upgrader.CameraToggle();
+		Assert.True(upgrader.exhaustCamera.activeSelf && !upgrader.customizeCamera.activeSelf);
 		TestHost.Press("PartsCanvas", "NextCustomPart");
 		Host.Frame();
 		Assert.Equal("Speedline Sport Exhaust (Stage 1)", TestHost.Text("upgradeStageText").text);
@@ -82,6 +89,10 @@ public class GarageTests
 		Assert.True(Bike().motoFinalTopSpeed > stock);
 		TestHost.Press("PartsCanvas", "BuySelectedPart");
 		Assert.Equal(5201314 - 400, gameManagerSingleton.currency);
+		TestHost.Press("PartsCanvas", "NextCustomPart");
+		Host.Frame();
+		Assert.False(upgrader.rightCustomizeArrow.GetComponent<UnityEngine.UI.Button>().interactable);
+		TestHost.Press("PartsCanvas", "PreviousCustomPart");
 
 		TestHost.Key(KeyCode.Escape);
 		Assert.True(GameObject.Find("PartsCanvas").GetComponent<customizerMenuSelectScript>().mainMenu);

@@ -70,6 +70,14 @@ public class RideTests
 		Assert.Contains(cars, c => c.rightWay);
 		Assert.Contains(cars, c => !c.rightWay);
 		Assert.All(cars, c => Assert.True(c.rightWay ? c.transform.position.x > 0 : c.transform.position.x < 0));
+		Host.Run(0.5f);
+		Vector3 rider = GameObject.Find("MotorcycleControlPrefab").transform.position;
+		carControlScript car = cars.Where(c => c.isActiveAndEnabled).OrderBy(c => (c.transform.position - rider).sqrMagnitude).First();
+		Transform axle = car.transform.Find("Visual/ActiveWheels/Axle");
+		Quaternion turned = axle.localRotation;
+		Host.Run(0.2f);
+		Assert.True(Quaternion.Angle(turned, axle.localRotation) > 1f);
+		Assert.Equal(car.rend.material.color, car.transform.Find("Visual/Body/Mesh/Trim").GetComponent<MeshRenderer>().material.color);
 
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
 		TestHost.RunUntil(() => road.spawnedTiles == 5, 40f);
