@@ -171,6 +171,35 @@ public class CrashTests
 {
 	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
 
+	[Fact]
+	public void HittingAPedestrianEndsTheRunInTheHospitalThroughTheRedFade()
+	{
+		gameManagerSingleton gm = TestHost.StartGame();
+		gm.SingleConfirmDisable();
+		TestHost.Load("ShowRoom");
+		gm.OpenTrackSelection();
+		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
+		tracks.ChooseMode("Endless");
+		tracks.StartTrack("Country");
+		TestHost.RunUntil(() => Application.loadedLevelName == "CountryPlains");
+		Host.Run(0.5f);
+		MotorycleInputScript bike = Bike();
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		Host.Run(6f);
+		GameObject pedestrian = gm.Npcs.Pop();
+		pedestrian.SetActive(true);
+		pedestrian.transform.position = bike.transform.position + new Vector3(0, 0, 20);
+		TestHost.RunUntil(() => bike.playerCrash, 3f);
+		Assert.True(bike.humanFatality);
+		Assert.False(pedestrian.GetComponentInChildren<Rigidbody>().isKinematic);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		TestHost.RunUntil(() => gui.videoResumeMenu.enabled, 4f);
+		gui.SkipResumeWithVideo();
+		var red = GameObject.Find("FPSandFadeContainer").GetComponent<FadeScriptRed>();
+		TestHost.RunUntil(() => red.enabled, 3f);
+		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 5f);
+	}
+
 	/// <summary>An Endless run on the Canyon from track selection, up to the revive offer after
 	/// its crash.</summary>
 	internal static (MotorycleInputScript, GameGUIScript) EndlessCrash(gameManagerSingleton gm)
