@@ -8,9 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 
 	public class Rigidbody : Component
 	{
@@ -19,12 +16,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public Vector3 centerOfMass { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
-		public RigidbodyInterpolation interpolation { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
@@ -37,11 +28,6 @@ namespace UnityEngine
 			velocity += force * (dt / m);
 		}
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public struct Bounds
@@ -52,7 +38,6 @@ namespace UnityEngine
 		public Vector3 size => max - min;
 		public Vector3 extents => size * 0.5f;
 		public bool Intersects(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
-		public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
 		public void Encapsulate(Vector3 p) { min = Vector3.Min(min, p); max = Vector3.Max(max, p); }
 	}
 
@@ -97,8 +82,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } public bool convex { get; set; } }
-	public class CapsuleCollider : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; }
 
 	public static class Physics
 	{
@@ -160,22 +143,16 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; properties = new Dictionary<string, object>(source.properties); }
+		public Material(Material source) { name = source.name; color = source.color; properties = new Dictionary<string, object>(source.properties); }
 		public Material(string name = "") { this.name = name; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
-		public Shader shader { get; set; }
 		public void SetColor(string property, Color value) { if (property == "_Color") color = value; else properties[property] = value; }
 		public Color GetColor(string property) { return property == "_Color" ? color : properties.TryGetValue(property, out object v) ? (Color)v : Color.black; }
 		public void SetFloat(string property, float value) { properties[property] = value; }
 		public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0f; }
-		public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else properties[property] = value; }
-		public void EnableKeyword(string keyword) { properties["keyword:" + keyword] = true; }
-		public void DisableKeyword(string keyword) { properties.Remove("keyword:" + keyword); }
 		internal override Object ShallowCopy() { return new Material(this); }
 	}
 
-	public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
 
 	public class Renderer : Component
 	{
@@ -183,8 +160,6 @@ namespace UnityEngine
 		Material[] shared = new Material[0];
 		[EngineState] Material[] instances;
 		public bool enabled { get => rendererEnabled; set => rendererEnabled = value; }
-		public bool isVisible => rendererEnabled && gameObject.activeInHierarchy;
-		public Bounds bounds => new Bounds(transform.position, Vector3.one);
 		public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set { shared = new[] { value }; instances = null; } }
 		public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])value.Clone(); instances = null; } }
 		/// <summary>The renderer's own copies of its materials, made on first use, as the engine does.</summary>
@@ -209,7 +184,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class LineRenderer : Renderer { }
 
 	public class SkinnedMeshRenderer : Renderer
 	{
@@ -223,7 +197,6 @@ namespace UnityEngine
 	{
 		public List<string> blendShapeNames { get; } = new List<string>();
 		public int blendShapeCount => blendShapeNames.Count;
-		public string GetBlendShapeName(int index) { return blendShapeNames[index]; }
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 	}
@@ -249,59 +222,29 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
-		public byte[] EncodeToPNG() { return new byte[0]; }
-	}
-
-	public class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public static RenderTexture active { get; set; }
 	}
 
 	public class Sprite : Object { public Texture2D texture { get; set; } }
 	public class Font : Object { }
-	public class Cubemap : Texture { }
 
 	public class Camera : Behaviour
 	{
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public int cullingMask { get; set; } = -1;
 		public float[] layerCullDistances { get; set; } = new float[32];
-		public bool layerCullSpherical { get; set; }
-		public float depth { get; set; }
-		public Color backgroundColor { get; set; }
-		public RenderTexture targetTexture { get; set; }
-		public float aspect => (float)Screen.width / Screen.height;
-		public void Render() { }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
 	}
 
-	public enum LightType { Spot, Directional, Point }
 
 	public class Light : Behaviour
 	{
 		public float intensity { get; set; } = 1f;
 		public Color color { get; set; } = Color.white;
-		public float range { get; set; } = 10f;
-		public LightType type { get; set; } = LightType.Point;
-		public float shadowStrength { get; set; } = 1f;
 	}
 
 	public static class RenderSettings
 	{
 		public static Material skybox { get; set; }
-		public static bool fog { get; set; }
-		public static Color fogColor { get; set; }
-		public static float fogDensity { get; set; }
-		public static Color ambientLight { get; set; }
-		public static float ambientIntensity { get; set; } = 1f;
-		static RenderSettings() { Host.Resetting += () => { skybox = null; fog = false; fogDensity = 0f; ambientIntensity = 1f; }; }
+		static RenderSettings() { Host.Resetting += () => skybox = null; }
 	}
 
 	public class AudioClip : Object { public float length { get; set; } = 1f; }
@@ -312,17 +255,11 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public bool isPlaying => playing && enabled && gameObject.activeInHierarchy;
 		public void Play() { playing = true; time = 0f; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void UnPause() { playing = true; }
 		public void PlayOneShot(AudioClip c) { lastOneShot = c; }
 		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 		/// <summary>The last clip played as a one-shot (state only).</summary>
@@ -343,20 +280,8 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public void Play(string state) { currentState = state; }
-		public string currentState { get; private set; }
-	}
-
-	public class Animation : Behaviour
-	{
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
-		public bool Play(string clip) { isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class GUIStyle { }

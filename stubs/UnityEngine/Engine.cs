@@ -46,7 +46,6 @@ namespace UnityEngine
 			foreach (Transform t in root.transform.SelfAndDescendants())
 				if (!objects.Contains(t.gameObject)) objects.Add(t.gameObject);
 		}
-		internal static void ParentChanged(GameObject go, bool wasRoot) { }
 
 		internal static void FillSerializedFields(Component c)
 		{

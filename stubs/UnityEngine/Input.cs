@@ -32,16 +32,11 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static string[] GetJoystickNames() { return joystickNames; }
 		public static Vector3 acceleration => accelerationValue;
 		public static Touch[] touches => touchList;
 		public static int touchCount => touchList.Length;
-		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static Vector3 mousePosition => mousePositionValue;
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

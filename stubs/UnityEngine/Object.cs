@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string objectName = "";
 		public virtual string name { get => objectName; set => objectName = value; }
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -194,5 +193,4 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	sealed class EngineStateAttribute : Attribute { }
 
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float unscaledTime => realtimeSinceStartup;
-		public static float timeSinceLevelLoad => time;
 		internal static void Reset()
 		{
 			time = fixedTime = deltaTimeRaw = unscaledDeltaTime = realtimeSinceStartup = 0f;
@@ -28,7 +26,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, WindowsEditor = 7, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -36,22 +33,17 @@ namespace UnityEngine
 		public static string persistentDataPath => persistentDataPathValue;
 		public static string dataPath => persistentDataPathValue;
 		public static int targetFrameRate { get; set; } = -1;
-		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isMobilePlatform => true;
 		public static string version { get; set; } = "1.0";
 		public static int loadedLevel => SceneManagement.SceneManager.current;
 		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static void Quit() { Host.Quit = true; foreach (GameObject go in Engine.SceneObjects()) Engine.Send(go, "OnApplicationQuit", null); }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
-		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 	}
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
-		public static int sleepTimeout { get; set; }
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
 
@@ -69,7 +61,6 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Debug
 	{

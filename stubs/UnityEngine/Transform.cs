@@ -21,7 +21,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		internal void ReplaceParent(Transform p) { parentTransform = p; }
@@ -36,15 +35,12 @@ namespace UnityEngine
 			if (p == parentTransform) return;
 			Vector3 pos = position; Quaternion rot = rotation;
 			bool wasActive = gameObject.activeInHierarchy;
-			bool wasRoot = parentTransform == null;
 			parentTransform?.children.Remove(this);
 			parentTransform = null;
 			AttachTo(p);
 			if (worldPositionStays) { position = pos; rotation = rot; }
-			Engine.ParentChanged(gameObject, wasRoot);
 			if (wasActive != gameObject.activeInHierarchy) Engine.ActivityChanged(gameObject, gameObject.activeInHierarchy);
 		}
-		public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
 
 		public Transform Find(string n)
 		{
@@ -56,8 +52,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string n) { return Find(n); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
@@ -98,9 +92,9 @@ namespace UnityEngine
 			set => localRotationRaw = (parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value).normalized;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+		public Vector3 forward => rotation * Vector3.forward;
+		public Vector3 right => rotation * Vector3.right;
+		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
@@ -114,7 +108,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : TransformDirection(t); }
@@ -153,15 +146,5 @@ namespace UnityEngine
 		}
 	}
 
-	public class RectTransform : Transform
-	{
-		public Vector2 anchoredPosition { get; set; }
-		public Vector2 sizeDelta { get; set; }
-		public Vector2 anchorMin { get; set; }
-		public Vector2 anchorMax { get; set; }
-		public Vector2 pivot { get; set; }
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
-		public Rect rect => new Rect(0, 0, sizeDelta.x, sizeDelta.y);
-	}
+	public class RectTransform : Transform { }
 }

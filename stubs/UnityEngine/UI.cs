@@ -23,14 +23,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
 	}
-	public class CanvasGroup : Component { public float alpha { get; set; } = 1f; public bool interactable { get; set; } = true; }
 }
 
 namespace UnityEngine.UI
@@ -42,37 +37,29 @@ namespace UnityEngine.UI
 		public Color color { get; set; } = Color.white;
 		public Material material { get; set; }
 		public RectTransform rectTransform => gameObject.GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
 	}
 	public class MaskableGraphic : Graphic { }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class Text : MaskableGraphic
 	{
 		public string text { get; set; } = "";
 		public int fontSize { get; set; } = 14;
-		public Font font { get; set; }
-		public TextAnchor alignment { get; set; }
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get; set; }
 		public float fillAmount { get; set; } = 1f;
 		public Type type { get; set; }
 	}
 
-	public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
 
 	public class Selectable : Behaviour
 	{
 		public bool interactable { get; set; } = true;
 		public bool IsInteractable() { return interactable && enabled; }
-		public Graphic targetGraphic { get; set; }
-		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 	}
 
 	public class Button : Selectable
@@ -97,23 +84,18 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get; } = new SliderEvent();
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 		public float value
 		{
 			get => current;
 			set
 			{
 				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
 				if (current == v) return;
 				current = v; onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, current); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
 	}
 
-	public class ScrollRect : Behaviour { public Vector2 normalizedPosition { get; set; } }
-	public class CanvasScaler : Behaviour { }
 }
 
 namespace UnityEngine.EventSystems
@@ -122,9 +104,7 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current => Object.FindObjectOfType<EventSystem>();
-		public GameObject currentSelectedGameObject { get; private set; }
 		public int pixelDragThreshold { get; set; } = 10;
-		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
 		/// <summary>No UI is drawn, so no pointer is ever over a UI element.</summary>
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 	}
