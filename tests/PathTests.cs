@@ -4,10 +4,12 @@ using Xunit;
 
 public class PathTests
 {
-	static GameObject Piece(string name)
+	static GameObject Piece(string name) { return Piece<PathScript>(name); }
+
+	static GameObject Piece<T>(string name) where T : MonoBehaviour
 	{
 		var piece = new GameObject(name);
-		piece.AddComponent<PathScript>();
+		piece.AddComponent<T>();
 		var box = piece.AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.center = new Vector3(0, 0, 5);
@@ -59,5 +61,38 @@ public class PathTests
 		var stack = pool == "PathLeft" ? manager.LeftTiles : pool == "PathStraight" ? manager.StraightTiles : pool == "PathRight" ? manager.RightTiles : manager.CrossRoadTiles;
 		Assert.Same(first, stack.Peek());
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AFallingTileDropsAfterASecondAndIsPooledKinematicAgain()
+	{
+		TestHost.Fresh();
+		GameObject player = null, tile = null;
+		PathManager manager = null;
+		Host.AddScene("Tiles", () =>
+		{
+			manager = new GameObject("PathManager").AddComponent<PathManager>();
+			manager.tilePrefabs = new[] { Piece("PathLeft"), Piece("PathStraight"), Piece("PathRight"), Piece("PathCrossRoad") };
+			manager.currentTile = manager.tilePrefabs[1];
+			tile = Piece<TileScript>("LeftTile");
+			tile.AddComponent<Rigidbody>().isKinematic = true;
+			tile = Object.Instantiate(tile);
+			player = new GameObject("Player") { tag = "Player" };
+			player.AddComponent<Rigidbody>();
+			player.AddComponent<BoxCollider>();
+			player.transform.position = new Vector3(0, 0, 5);
+		});
+		Host.LoadFirstScene();
+		Host.Run(0.1f);
+		int pooled = manager.LeftTiles.Count;
+		player.transform.position = new Vector3(0, 0, -20);
+		Host.Run(0.5f);
+		Assert.True(tile.GetComponent<Rigidbody>().isKinematic);
+		Host.Run(1f);
+		Assert.False(tile.GetComponent<Rigidbody>().isKinematic);
+		Host.Run(2f);
+		Assert.False(tile.activeSelf);
+		Assert.True(tile.GetComponent<Rigidbody>().isKinematic);
+		Assert.Same(tile, manager.LeftTiles.Peek());
 	}
 }
