@@ -103,13 +103,7 @@ public class RideTests
 		gameManagerSingleton gm = TestHost.StartGame();
 		gm.SingleConfirmDisable();
 		gm.ChangeUnitTrype();
-		TestHost.Load("ShowRoom");
-		gm.OpenTrackSelection();
-		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("TimeTrial");
-		tracks.StartTrack("Country");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CountryPlains");
-		Host.Run(0.5f);
+		CrashTests.FromTrackSelection(gm, "TimeTrial", "Country", "CountryPlains");
 		Assert.Equal("Time Left", TestHost.Text("timeTitleText").text);
 		TestHost.Press("Game GUI", "AcceleratorPress");
 		Host.Run(5f);
@@ -176,14 +170,7 @@ public class CrashTests
 	{
 		gameManagerSingleton gm = TestHost.StartGame();
 		gm.SingleConfirmDisable();
-		TestHost.Load("ShowRoom");
-		gm.OpenTrackSelection();
-		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("Endless");
-		tracks.StartTrack("Country");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CountryPlains");
-		Host.Run(0.5f);
-		MotorycleInputScript bike = Bike();
+		MotorycleInputScript bike = FromTrackSelection(gm, "Endless", "Country", "CountryPlains");
 		TestHost.Press("Game GUI", "AcceleratorPress");
 		Host.Run(6f);
 		GameObject pedestrian = gm.Npcs.Pop();
@@ -200,18 +187,24 @@ public class CrashTests
 		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 5f);
 	}
 
-	/// <summary>An Endless run on the Canyon from track selection, up to the revive offer after
-	/// its crash.</summary>
-	internal static (MotorycleInputScript, GameGUIScript) EndlessCrash(gameManagerSingleton gm)
+	/// <summary>A ride started from track selection in the showroom, in a mode and on a track.</summary>
+	internal static MotorycleInputScript FromTrackSelection(gameManagerSingleton gm, string mode, string track, string scene)
 	{
 		TestHost.Load("ShowRoom");
 		gm.OpenTrackSelection();
 		var tracks = GameObject.Find("TrackSelection").GetComponent<trackSelect>();
-		tracks.ChooseMode("Endless");
-		tracks.StartTrack("Canyon");
-		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass");
+		tracks.ChooseMode(mode);
+		tracks.StartTrack(track);
+		TestHost.RunUntil(() => Application.loadedLevelName == scene);
 		Host.Run(0.5f);
-		MotorycleInputScript bike = Bike();
+		return Bike();
+	}
+
+	/// <summary>An Endless run on the Canyon from track selection, up to the revive offer after
+	/// its crash.</summary>
+	internal static (MotorycleInputScript, GameGUIScript) EndlessCrash(gameManagerSingleton gm)
+	{
+		MotorycleInputScript bike = FromTrackSelection(gm, "Endless", "Canyon", "CanyonPass");
 		TestHost.Press("Game GUI", "AcceleratorPress");
 		Host.Run(6f);
 		StopInTheLane(bike);
