@@ -6,7 +6,7 @@ public class RideTests
 {
 	static MotorycleInputScript Bike() { return GameObject.Find("MotorcycleControlPrefab").GetComponent<MotorycleInputScript>(); }
 
-	static gameManagerSingleton Ride(string track, string dir = null)
+	internal static gameManagerSingleton Ride(string track, string dir = null)
 	{
 		gameManagerSingleton gm = TestHost.StartGame(dir);
 		gm.SingleConfirmDisable();
@@ -225,10 +225,7 @@ public class CrashTests
 	[Fact]
 	public void AFreeRideCrashRespawnsTheBikeOnTheRoadPieceBlinkingInvulnerable()
 	{
-		gameManagerSingleton gm = TestHost.StartGame();
-		gm.SingleConfirmDisable();
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideTests.Ride("CanyonTwoWayFR");
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
 		Host.Run(6f);
@@ -277,10 +274,7 @@ public class CrashTests
 	[Fact]
 	public void CloseCallsScoreCombosAndAParkingBayScoresOncePerRoadPiece()
 	{
-		gameManagerSingleton gm = TestHost.StartGame();
-		gm.SingleConfirmDisable();
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideTests.Ride("CanyonTwoWayFR");
 		MotorycleInputScript bike = Bike();
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
 		TestHost.RunUntil(() => bike.parkingTriggered, 20f);
