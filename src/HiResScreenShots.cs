@@ -50,6 +50,7 @@ public class HiResScreenShots : MonoBehaviour {
 		Screen_Shot_File_Name = "../cafescreenshots/" + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
 		// Continues only once the frame has finished rendering.
 		yield return new WaitForEndOfFrame ();
+		Application.CaptureScreenshot (Screen_Shot_File_Name, imageSizeMultiplier);
 		if (GetComponent<AudioSource> () != null) {
 			GetComponent<AudioSource> ().Play ();
 		}

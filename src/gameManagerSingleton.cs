@@ -1068,7 +1068,8 @@ public class gameManagerSingleton : MonoBehaviour
 				if(JsonContains(parsedJson, "TimesPlayed"))
 				{
 					testInt = parsedJson["TimesPlayed"];
-					GamePlayerPrefs.SetInt("TimesPlayed", testInt);
+					GamePlayerPrefs.SetInt("timesPlayed", testInt);
+					timesPlayed = testInt;
 				}
 				
 				if(JsonContains(parsedJson, "TotalDistance"))
@@ -3132,9 +3133,8 @@ public class gameManagerSingleton : MonoBehaviour
 	}
 	public void Confirmed()
 	{
-		Instance.SendMessage(confirmAction);
-		
 		confirmScreen.enabled = false;
+		Instance.SendMessage(confirmAction);
 		MenuClick();
 	}
 	public void DualConfirmScreenDisable()

@@ -49,6 +49,8 @@ public class motoStatsScript : MonoBehaviour {
 	[HideInInspector]public bool motoOwned, owned;
 	[HideInInspector]public int currency;
 	[HideInInspector]public float kmRiden;
+	// The distance when this bike was spawned (a ride's start), so a run saved again counts once
+	private float kmAtStart;
 	[HideInInspector]public bool wheeliesUnlocked;
 	[HideInInspector]public float motoFinalAcceleration, motoFinalTopSpeed, motoFinalSensitivity, motoFinalBrakePower;
 	[HideInInspector]public int[] motoParts;
@@ -83,6 +85,7 @@ public class motoStatsScript : MonoBehaviour {
 		motoParts = new int[Categories ().childCount];
 		ReadOwnership ();
 		kmRiden = GamePlayerPrefs.GetFloat (motoKmKey, 0f);
+		kmAtStart = kmRiden;
 		wheeliesUnlocked = GamePlayerPrefs.GetInt (motoWheeliesKey, 0) == 1 || kmRiden >= 15f;
 		currency = gameManagerSingleton.currency;
 	}
@@ -160,7 +163,7 @@ public class motoStatsScript : MonoBehaviour {
 
 	// DISTANCE =========================
 	public void SaveDistance (float km) {
-		kmRiden += km;
+		kmRiden = kmAtStart + km;
 		GamePlayerPrefs.SetFloat (motoKmKey, kmRiden);
 		if (kmRiden >= 15f) {
 			wheeliesUnlocked = true;
@@ -358,7 +361,8 @@ public class motoStatsScript : MonoBehaviour {
 		GamePlayerPrefs.SetInt (motoPartsKey + selectedCategory, shownPart);
 		GamePlayerPrefs.SetString (motoPartsKey + selectedCategory + "_" + shownPart + "_Name", PartInfo (selectedCategory, shownPart).partName);
 		MotoPartsCheck ();
-		if (selectedCategory == 1) {
+		// The mirrors sit on the handlebar's mount, so a handlebar change re-places them too
+		if (selectedCategory == 0 || selectedCategory == 1) {
 			MirrorSetup ();
 		}
 		ShowPartDetails ();

@@ -94,6 +94,13 @@ public class GarageTests
 		Assert.False(upgrader.rightCustomizeArrow.GetComponent<UnityEngine.UI.Button>().interactable);
 		TestHost.Press("PartsCanvas", "PreviousCustomPart");
 
+		Transform mirror = Bike().transform.Find("Parts/Mirrors/Stock Mirrors");
+		float bareX = mirror.GetComponent<MirrorScript>().originalMirrorPos.x;
+		TestHost.Press("PartsCanvas", "CategorySelect", "HandleBars");
+		TestHost.Press("PartsCanvas", "NextCustomPart");
+		TestHost.Press("PartsCanvas", "BuySelectedPart");
+		Assert.Equal(bareX + 0.4f, mirror.localPosition.x, 3);
+
 		TestHost.Key(KeyCode.Escape);
 		Assert.True(GameObject.Find("PartsCanvas").GetComponent<customizerMenuSelectScript>().mainMenu);
 		TestHost.Key(KeyCode.Escape);

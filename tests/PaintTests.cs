@@ -58,6 +58,7 @@ public class PaintTests
 		gm.Confirmed();
 		Assert.Equal(100, gameManagerSingleton.currency);
 		Assert.StartsWith("You need an extra 200 Cash", gm.confirmText.text);
+		Assert.True(gm.confirmScreen.enabled);
 		Assert.Equal("PaintShop", Application.loadedLevelName);
 
 		TestHost.Press("motoSpawner", "CallResetColors");

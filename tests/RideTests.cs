@@ -110,6 +110,7 @@ public class RideTests
 		Assert.EndsWith("Mph", TestHost.Text("speedText").text);
 		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 95f);
 		Assert.True(GamePlayerPrefs.GetFloat("TimeTrialDistance", 0f) > 1f);
+		Assert.Equal(GamePlayerPrefs.GetFloat("TimeTrialDistance", 0f), GamePlayerPrefs.GetFloat("Scrambler(Clone)_KmRiden", 0f), 3);
 		Host.Frame();
 		Assert.Equal("Time Trial", TestHost.Text("roomTitle").text);
 	}

@@ -59,6 +59,10 @@ public class ShowroomTests
 		Assert.Equal(1000, gameManagerSingleton.currency);
 		Assert.False(ShownBike().motoOwned);
 		Assert.Equal("You need an extra 1,500 Cash to buy this motorcycle. \n \n Do you want to buy some cash now?", gm.confirmText.text);
+		Assert.True(gm.confirmScreen.enabled);
+		gm.Confirmed();
+		Assert.True(gm.currencyScreen.enabled);
+		gm.currencyScreenDisable();
 
 		gm.CurrencyGive(2000);
 		TestHost.Press("ShowRoomMenu", "BuyThisMotorcycle");
@@ -77,12 +81,14 @@ public class ShowroomTests
 		ToShowroom();
 		motoStatsScript bike = ShownBike();
 		bike.SaveDistance(10f);
+		bike.SaveDistance(10f);
 		Assert.False(bike.wheeliesUnlocked);
-		bike.SaveDistance(5.5f);
-		Assert.True(bike.wheeliesUnlocked);
 		Host.Run(0.1f);
-		Assert.Equal("00015.5", TestHost.Text("odometerValue").text);
+		Assert.Equal("00010.0", TestHost.Text("odometerValue").text);
 
+		TestHost.Load("ShowRoom");
+		ShownBike().SaveDistance(5.5f);
+		Assert.True(ShownBike().wheeliesUnlocked);
 		TestHost.Load("ShowRoom");
 		Assert.Equal(15.5f, ShownBike().kmRiden);
 		Assert.True(ShownBike().wheeliesUnlocked);
@@ -106,6 +112,7 @@ public class ShowroomTests
 		Assert.Equal(1000, gameManagerSingleton.currency);
 		Assert.False(GamePlayerPrefs.HasKey("CityTrackOwned"));
 		Assert.StartsWith("You need an extra 14,000 Cash", gm.confirmText.text);
+		Assert.True(gm.confirmScreen.enabled);
 
 		tracks.StartTrack("Desert");
 		Host.Run(1.5f);

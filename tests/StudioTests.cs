@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -81,6 +82,7 @@ public class StudioTests
 		shots.GetComponent<HiResScreenShots>().TakeHiResShot();
 		Host.Frame();
 		Assert.True(shots.GetComponent<AudioSource>().isPlaying);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, shots.GetComponent<HiResScreenShots>().Screen_Shot_File_Name)));
 		Assert.Equal(1f, Time.timeScale);
 	}
 
@@ -91,8 +93,10 @@ public class StudioTests
 		gm.SingleConfirmDisable();
 		TestHost.Press("StartMenu", "CountryThreeFR");
 		Host.Run(0.5f);
-		GameObject.Find("ScreenShots").GetComponent<HiResScreenShots>().TakeHiResShot();
+		var shots = GameObject.Find("ScreenShots").GetComponent<HiResScreenShots>();
+		shots.TakeHiResShot();
 		Host.Frame();
 		Assert.Equal(0f, Time.timeScale);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, shots.Screen_Shot_File_Name)));
 	}
 }

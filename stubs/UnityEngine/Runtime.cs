@@ -38,6 +38,13 @@ namespace UnityEngine
 		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static void Quit() { Host.Quit = true; foreach (GameObject go in Engine.SceneObjects()) Engine.Send(go, "OnApplicationQuit", null); }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
+		/// <summary>The renderer is not rebuilt: writes a blank 1x1 PNG at the name, a relative name taken under persistentDataPath.</summary>
+		public static void CaptureScreenshot(string filename, int superSize = 0)
+		{
+			string path = Path.GetFullPath(Path.Combine(persistentDataPath, filename));
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="));
+		}
 	}
 
 	public static class Screen
