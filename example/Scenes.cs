@@ -292,7 +292,13 @@ public static partial class Scenes
 		avatar.AddComponent<AvatarScript>();
 		var configurator = new GameObject("AvatarConfigurator").AddComponent<AvatarConfigurator>();
 		Wire(configurator);
-		foreach (Slider slider in new[] { configurator.armSlider, configurator.chestSlider, configurator.bellySlider, configurator.legSlider }) slider.maxValue = 100f;
+		Slider[] sliders = { configurator.armSlider, configurator.chestSlider, configurator.bellySlider, configurator.legSlider };
+		for (int i = 0; i < sliders.Length; i++)
+		{
+			int sliderNo = i;
+			sliders[i].maxValue = 100f;
+			sliders[i].onValueChanged.AddListener(v => configurator.ValueChanged(sliderNo));
+		}
 		var select = new GameObject("CharacterSelect").AddComponent<CharacterSelect>();
 		select.CharactersAvailable = new[] { avatar };
 	}
@@ -360,6 +366,7 @@ public static partial class Scenes
 		if (type == typeof(Sprite)) return new Sprite { name = name };
 		if (type == typeof(AudioClip)) return new AudioClip { name = name };
 		if (type == typeof(Mesh)) return new Mesh { name = name };
+		if (type == typeof(GUISkin)) return new GUISkin { name = name };
 		return null;
 	}
 
@@ -391,20 +398,25 @@ public static partial class Scenes
 	}
 
 	// WHAT THE PLAYER SEES ==================================================================
-	/// <summary>The scene, then each enabled canvas and each visible text, image fill and toggle.</summary>
+	/// <summary>The scene, then each enabled canvas and each visible text, image fill, toggle and
+	/// greyed-out button, and whether a recording runs.</summary>
 	public static string Screen()
 	{
 		var s = new StringBuilder("scene " + Application.loadedLevelName + "\n");
 		if (UnityEngine.Object.FindObjectOfType<HighwayPathManager>() != null)
 			s.Append("road " + Host.Objects().Count(o => o.activeSelf && o.GetComponent<HighwayPathScript>() != null) + " pieces, "
 				+ Host.Objects().Count(o => o.activeSelf && o.GetComponent<carControlScript>() != null) + " cars\n");
+		if (GameObject.Find("MotorcycleControlPrefab") is GameObject bike)
+			s.Append("bike at x " + bike.transform.position.x.ToString("0.0") + ", z " + bike.transform.position.z.ToString("0") + "\n");
 		foreach (GameObject go in Host.Objects().Where(o => o.transform.parent == null).SelectMany(Tree).Where(Visible))
 		{
 			if (go.GetComponent<Canvas>() is Canvas c && c.enabled) s.Append("canvas " + go.name + "\n");
 			if (go.GetComponent<Text>() is Text t && t.enabled && t.text.Trim().Length > 0) s.Append("text " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
 			if (go.GetComponent<Image>() is Image i && i.enabled && i.fillAmount < 1f) s.Append("fill " + go.name + ": " + i.fillAmount.ToString("0.00") + "\n");
 			if (go.GetComponent<Toggle>() is Toggle g) s.Append("toggle " + go.name + ": " + (g.isOn ? "on" : "off") + "\n");
+			if (go.GetComponent<Button>() is Button b && !b.interactable) s.Append("button " + go.name + ": off\n");
 		}
+		if (Everyplay.IsRecording()) s.Append("recording\n");
 		return s.ToString();
 	}
 

@@ -115,7 +115,8 @@ public static partial class Scenes
 		rev.digitalTachometer = Under(rev.gameObject, "TachometerFill").AddComponent<Image>();
 		var guiScript = gui.AddComponent<GameGUIScript>();
 		guiScript.disableContainer = hud.transform.Find("DisableContainer").gameObject;
-		Wire(guiScript);
+		guiScript.guiOfficiallyEnabled = true;
+		Wire(guiScript).TiltSlider.minValue = -1f;
 		Bike();
 		var shots = new GameObject("ScreenShots");
 		shots.AddComponent<AudioSource>();
@@ -123,10 +124,13 @@ public static partial class Scenes
 	}
 
 	/// <summary>The hospital after a run: the results board, the patient's X-ray, the menu and
-	/// the room (hospital or cafe), over the ride's basics.</summary>
+	/// the room (hospital or cafe). The manager looks up the ride's GUI script on every riding
+	/// level, so its object is here, off: no bike rides in the hospital.</summary>
 	static void Hospital()
 	{
-		RideBasics();
+		var gui = new GameObject("Game GUI");
+		gui.AddComponent<Canvas>().enabled = false;
+		Wire(gui.AddComponent<GameGUIScript>()).enabled = false;
 		var menu = new GameObject("HospitalMenu");
 		menu.AddComponent<Canvas>();
 		var hospital = menu.AddComponent<HospitalScript>();
@@ -145,6 +149,8 @@ public static partial class Scenes
 		board.wheelieCreditMultiplier = 10f;
 		board.overtakesCreditMultiplier = 50f;
 		Wire(board);
+		board.distanceRecord.text = "New record!";
+		board.newHighScoreText.text = "New high score!";
 		board.runStatsPanel.AddComponent<RectTransform>();
 		board.tvPanel.AddComponent<RectTransform>();
 		var patient = new GameObject("Patient").AddComponent<HospitalPatientScript>();

@@ -1,9 +1,12 @@
 // Stand-in for the PlayFab client SDK (the game's server, not rebuilt): sign-in by custom id,
-// the server's clock and per-player data kept in memory. Answers arrive a frame later, as the
-// real service answers later.
+// the server's clock and per-player data kept in a file beside the save folder, so a player
+// who reinstalls finds the cloud save again. Answers arrive a frame later, as the real service
+// answers later.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -17,19 +20,36 @@ namespace PlayFab
 
 	public static class PlayFabClientAPI
 	{
-		static readonly Dictionary<string, Dictionary<string, string>> players = new Dictionary<string, Dictionary<string, string>>();
+		static Dictionary<string, Dictionary<string, string>> players;
+		static string loadedFrom;
 		static string signedIn;
 		/// <summary>Moves the server's clock from the machine's UTC clock (a test's own setting).</summary>
 		public static TimeSpan ClockOffset { get; set; }
-		/// <summary>While false, every call fails as when the server can't be reached (a test's own setting).</summary>
+		/// <summary>While false, every call fails as when the server can't be reached (set by a test or the example's offline command).</summary>
 		public static bool Reachable { get; set; } = true;
 
 		static PlayFabClientAPI() { Host.Resetting += () => { signedIn = null; ClockOffset = TimeSpan.Zero; Reachable = true; }; }
 
 		/// <summary>The data the server keeps for a player (null when the player has none).</summary>
-		public static Dictionary<string, string> PlayerData(string playFabId) { return playFabId != null && players.TryGetValue(playFabId, out var d) ? d : null; }
+		public static Dictionary<string, string> PlayerData(string playFabId) { return playFabId != null && Players().TryGetValue(playFabId, out var d) ? d : null; }
 		/// <summary>Forgets every player, as a fresh server would.</summary>
-		public static void ClearServer() { players.Clear(); }
+		public static void ClearServer() { Players().Clear(); Write(); }
+
+		static string FilePath => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Application.persistentDataPath)), "game-server.json");
+
+		static Dictionary<string, Dictionary<string, string>> Players()
+		{
+			if (players == null || loadedFrom != FilePath)
+			{
+				loadedFrom = FilePath;
+				players = File.Exists(loadedFrom)
+					? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(loadedFrom))
+					: new Dictionary<string, Dictionary<string, string>>();
+			}
+			return players;
+		}
+
+		static void Write() { File.WriteAllText(loadedFrom, JsonSerializer.Serialize(players)); }
 
 		static void Later(Action answer) { Answers.Queue(answer); }
 
@@ -44,13 +64,13 @@ namespace PlayFab
 		{
 			if (Fails<LoginResult>(errorCallback, false)) return;
 			string id = "PF" + ((uint)StableHash(request.CustomId)).ToString("X8");
-			bool created = !players.ContainsKey(id);
+			bool created = !Players().ContainsKey(id);
 			if (created && !request.CreateAccount)
 			{
 				Later(() => errorCallback?.Invoke(new PlayFabError { ErrorMessage = "User not found" }));
 				return;
 			}
-			if (created) players[id] = new Dictionary<string, string>();
+			if (created) { players[id] = new Dictionary<string, string>(); Write(); }
 			signedIn = id;
 			Later(() => resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created }));
 		}
@@ -65,9 +85,10 @@ namespace PlayFab
 		public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
 			if (Fails<UpdateUserDataResult>(errorCallback, true)) return;
-			Dictionary<string, string> data = players[signedIn];
+			Dictionary<string, string> data = Players()[signedIn];
 			if (request.Data != null) foreach (var kv in request.Data) data[kv.Key] = kv.Value;
 			if (request.KeysToRemove != null) foreach (string k in request.KeysToRemove) data.Remove(k);
+			Write();
 			Later(() => resultCallback?.Invoke(new UpdateUserDataResult()));
 		}
 

@@ -25,7 +25,7 @@ namespace UnityEngine
 			Engine.Reset();
 			Time.Reset();
 			Input.Reset();
-			PlayerPrefs.DeleteAll();
+			PlayerPrefs.Forget();
 			Errors.Clear(); Log.Clear(); OpenedUrls.Clear();
 			Quit = false;
 			sceneTable.Clear();
@@ -60,7 +60,7 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.Press(key); Event.current = new Event { type = EventType.KeyDown, keyCode = key }; }
 		/// <summary>A tap or click at a screen point, as the GUI sees it this frame.</summary>
 		public static void Click(Vector2 position) { Event.current = new Event { type = EventType.MouseDown, mousePosition = position }; Input.mousePositionValue = position; }
-		public static void HoldKey(KeyCode key) { Input.Press(key); }
+		public static void HoldKey(KeyCode key) { Input.Press(key, false); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
 		public static void Tilt(float x) { Input.accelerationValue = new Vector3(x, Input.accelerationValue.y, Input.accelerationValue.z); }
 		public static void SetAcceleration(Vector3 a) { Input.accelerationValue = a; }

@@ -19,7 +19,8 @@ namespace UnityEngine
 			accelerationValue = Vector3.zero; touchList = new Touch[0]; mousePositionValue = Vector3.zero; joystickNames = new string[0];
 			Event.current = null;
 		}
-		internal static void Press(KeyCode key) { held.Add(key); down.Add(key); tapped.Add(key); }
+		/// <summary>A key goes down; a tap is let go at the end of the frame, a held key stays down.</summary>
+		internal static void Press(KeyCode key, bool tap = true) { held.Add(key); down.Add(key); if (tap) tapped.Add(key); }
 		internal static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); tapped.Remove(key); }
 		internal static void EndFrame()
 		{

@@ -1,9 +1,12 @@
 // Stand-ins for the game engine's Time, Application, Screen, Debug, Handheld, PlayerPrefs and
-// SceneManager (the engine is not on these machines): plain state the host drives.
+// SceneManager (the engine is not on these machines): plain state the host drives; PlayerPrefs
+// are kept in a file.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -96,19 +99,48 @@ namespace UnityEngine
 	}
 
 	/// <summary>The engine's own small key-value store, kept in memory.</summary>
+	/// <summary>Kept in a file under persistentDataPath, as the engine keeps them between runs;
+	/// each value is stored with its type's letter (i, f or s).</summary>
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
+		static Dictionary<string, string> values;
+		static string loadedFrom;
+		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+		internal static void Forget() { values = null; }
+
+		static Dictionary<string, string> Values()
+		{
+			if (values == null || loadedFrom != FilePath)
+			{
+				loadedFrom = FilePath;
+				values = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(loadedFrom)) : new Dictionary<string, string>();
+			}
+			return values;
+		}
+
+		static void Set(string key, string typed)
+		{
+			Values()[key] = typed;
+			Save();
+		}
+
+		static string Get(string key, char type) { return Values().TryGetValue(key, out string v) && v[0] == type ? v.Substring(2) : null; }
+
+		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
+		public static void SetString(string key, string value) { Set(key, "s:" + value); }
+		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
+		public static bool HasKey(string key) { return Values().ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
+		public static void DeleteAll() { Values().Clear(); Save(); }
+		public static void Save()
+		{
+			Values();
+			Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+			File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
+		}
 	}
 }
 
