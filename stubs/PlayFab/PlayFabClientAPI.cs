@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -20,8 +19,8 @@ namespace PlayFab
 
 	public static class PlayFabClientAPI
 	{
-		static Dictionary<string, Dictionary<string, string>> players;
-		static string loadedFrom;
+		static readonly JsonFile<Dictionary<string, Dictionary<string, string>>> file = new JsonFile<Dictionary<string, Dictionary<string, string>>>(
+			() => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Application.persistentDataPath)), "game-server.json"));
 		static string signedIn;
 		/// <summary>Moves the server's clock from the machine's UTC clock (a test's own setting).</summary>
 		public static TimeSpan ClockOffset { get; set; }
@@ -31,25 +30,9 @@ namespace PlayFab
 		static PlayFabClientAPI() { Host.Resetting += () => { signedIn = null; ClockOffset = TimeSpan.Zero; Reachable = true; }; }
 
 		/// <summary>The data the server keeps for a player (null when the player has none).</summary>
-		public static Dictionary<string, string> PlayerData(string playFabId) { return playFabId != null && Players().TryGetValue(playFabId, out var d) ? d : null; }
+		public static Dictionary<string, string> PlayerData(string playFabId) { return playFabId != null && file.Value.TryGetValue(playFabId, out var d) ? d : null; }
 		/// <summary>Forgets every player, as a fresh server would.</summary>
-		public static void ClearServer() { Players().Clear(); Write(); }
-
-		static string FilePath => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Application.persistentDataPath)), "game-server.json");
-
-		static Dictionary<string, Dictionary<string, string>> Players()
-		{
-			if (players == null || loadedFrom != FilePath)
-			{
-				loadedFrom = FilePath;
-				players = File.Exists(loadedFrom)
-					? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(loadedFrom))
-					: new Dictionary<string, Dictionary<string, string>>();
-			}
-			return players;
-		}
-
-		static void Write() { File.WriteAllText(loadedFrom, JsonSerializer.Serialize(players)); }
+		public static void ClearServer() { file.Value.Clear(); file.Save(); }
 
 		static void Later(Action answer) { Answers.Queue(answer); }
 
@@ -64,13 +47,13 @@ namespace PlayFab
 		{
 			if (Fails<LoginResult>(errorCallback, false)) return;
 			string id = "PF" + ((uint)StableHash(request.CustomId)).ToString("X8");
-			bool created = !Players().ContainsKey(id);
+			bool created = !file.Value.ContainsKey(id);
 			if (created && !request.CreateAccount)
 			{
 				Later(() => errorCallback?.Invoke(new PlayFabError { ErrorMessage = "User not found" }));
 				return;
 			}
-			if (created) { players[id] = new Dictionary<string, string>(); Write(); }
+			if (created) { file.Value[id] = new Dictionary<string, string>(); file.Save(); }
 			signedIn = id;
 			Later(() => resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created }));
 		}
@@ -85,10 +68,10 @@ namespace PlayFab
 		public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
 			if (Fails<UpdateUserDataResult>(errorCallback, true)) return;
-			Dictionary<string, string> data = Players()[signedIn];
+			Dictionary<string, string> data = file.Value[signedIn];
 			if (request.Data != null) foreach (var kv in request.Data) data[kv.Key] = kv.Value;
 			if (request.KeysToRemove != null) foreach (string k in request.KeysToRemove) data.Remove(k);
-			Write();
+			file.Save();
 			Later(() => resultCallback?.Invoke(new UpdateUserDataResult()));
 		}
 

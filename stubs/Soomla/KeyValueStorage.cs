@@ -3,40 +3,18 @@
 // survives a restart.
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 using UnityEngine;
 
 namespace Soomla
 {
 	public static class KeyValueStorage
 	{
-		static Dictionary<string, string> values;
-		static string loadedFrom;
+		static readonly JsonFile<Dictionary<string, string>> file = new JsonFile<Dictionary<string, string>>(() => Path.Combine(Application.persistentDataPath, "soomla-kv.json"));
 
-		static KeyValueStorage() { Host.Resetting += () => { values = null; loadedFrom = null; }; }
+		static KeyValueStorage() { Host.Resetting += file.Forget; }
 
-		static string FilePath => Path.Combine(Application.persistentDataPath, "soomla-kv.json");
-
-		static Dictionary<string, string> Values()
-		{
-			if (values == null || loadedFrom != FilePath)
-			{
-				loadedFrom = FilePath;
-				values = File.Exists(loadedFrom)
-					? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(loadedFrom))
-					: new Dictionary<string, string>();
-			}
-			return values;
-		}
-
-		static void Write()
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
-			File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
-		}
-
-		public static string GetValue(string key) { return Values().TryGetValue(key, out string v) ? v : null; }
-		public static void SetValue(string key, string val) { Values()[key] = val; Write(); }
-		public static void DeleteKeyValue(string key) { if (Values().Remove(key)) Write(); }
+		public static string GetValue(string key) { return file.Value.TryGetValue(key, out string v) ? v : null; }
+		public static void SetValue(string key, string val) { file.Value[key] = val; file.Save(); }
+		public static void DeleteKeyValue(string key) { if (file.Value.Remove(key)) file.Save(); }
 	}
 }

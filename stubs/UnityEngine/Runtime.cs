@@ -98,33 +98,20 @@ namespace UnityEngine
 		public static void Vibrate() { vibrations++; }
 	}
 
-	/// <summary>The engine's own small key-value store, kept in memory.</summary>
 	/// <summary>Kept in a file under persistentDataPath, as the engine keeps them between runs;
 	/// each value is stored with its type's letter (i, f or s).</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, string> values;
-		static string loadedFrom;
-		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
-		internal static void Forget() { values = null; }
-
-		static Dictionary<string, string> Values()
-		{
-			if (values == null || loadedFrom != FilePath)
-			{
-				loadedFrom = FilePath;
-				values = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(loadedFrom)) : new Dictionary<string, string>();
-			}
-			return values;
-		}
+		static readonly JsonFile<Dictionary<string, string>> file = new JsonFile<Dictionary<string, string>>(() => Path.Combine(Application.persistentDataPath, "playerprefs.json"));
+		internal static void Forget() { file.Forget(); }
 
 		static void Set(string key, string typed)
 		{
-			Values()[key] = typed;
+			file.Value[key] = typed;
 			Save();
 		}
 
-		static string Get(string key, char type) { return Values().TryGetValue(key, out string v) && v[0] == type ? v.Substring(2) : null; }
+		static string Get(string key, char type) { return file.Value.TryGetValue(key, out string v) && v[0] == type ? v.Substring(2) : null; }
 
 		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
@@ -132,15 +119,44 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-		public static void DeleteAll() { Values().Clear(); Save(); }
-		public static void Save()
+		public static bool HasKey(string key) { return file.Value.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (file.Value.Remove(key)) Save(); }
+		public static void DeleteAll() { file.Value.Clear(); Save(); }
+		public static void Save() { file.Save(); }
+	}
+
+	/// <summary>A value kept as JSON in a file whose path follows the save folder: read from the
+	/// current path when first needed there, written by Save. Shared by the stand-ins that keep
+	/// data between runs.</summary>
+	internal sealed class JsonFile<T> where T : class, new()
+	{
+		readonly Func<string> path;
+		T value;
+		string loadedFrom;
+
+		internal JsonFile(Func<string> path) { this.path = path; }
+
+		internal T Value
 		{
-			Values();
-			Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
-			File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
+			get
+			{
+				if (value == null || loadedFrom != path())
+				{
+					loadedFrom = path();
+					value = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<T>(File.ReadAllText(loadedFrom)) : new T();
+				}
+				return value;
+			}
 		}
+
+		internal void Save()
+		{
+			T current = Value;
+			Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+			File.WriteAllText(loadedFrom, JsonSerializer.Serialize(current));
+		}
+
+		internal void Forget() { value = null; }
 	}
 }
 
