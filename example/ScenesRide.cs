@@ -124,13 +124,10 @@ public static partial class Scenes
 	}
 
 	/// <summary>The hospital after a run: the results board, the patient's X-ray, the menu and
-	/// the room (hospital or cafe). The manager looks up the ride's GUI script on every riding
-	/// level, so its object is here, off: no bike rides in the hospital.</summary>
+	/// the room (hospital or cafe), over the ride's basics, whose GUI the back key pauses. The
+	/// bike stands as crashed, so no clock, distance or ghost recording runs.</summary>
 	static void Hospital()
 	{
-		var gui = new GameObject("Game GUI");
-		gui.AddComponent<Canvas>().enabled = false;
-		Wire(gui.AddComponent<GameGUIScript>()).enabled = false;
 		var menu = new GameObject("HospitalMenu");
 		menu.AddComponent<Canvas>();
 		var hospital = menu.AddComponent<HospitalScript>();
@@ -160,6 +157,12 @@ public static partial class Scenes
 		xray.sharedMesh.blendShapeNames.AddRange(new[] { "LeftHand", "RightHand", "LeftLeg", "RightLeg" });
 		Wire(patient);
 		Wire(new GameObject("GameOverBackGround").AddComponent<GameOverBackGroundChooser>());
+		// The bike wakes after the room is chosen: its Awake clears the cafe request
+		RideBasics();
+		GameObject bike = GameObject.Find("MotorcycleControlPrefab");
+		bike.GetComponent<ReplayController>().enabled = false;
+		var stands = bike.GetComponent<MotorycleInputScript>();
+		stands.playerCrash = stands.humanFatality = true;
 	}
 
 	/// <summary>How far the first lane of each way lies from the middle of a two-way road: a

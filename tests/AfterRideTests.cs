@@ -46,15 +46,28 @@ public class AfterRideTests
 		Assert.True(board.distanceRecord.enabled);
 		Host.Run(3f);
 		Assert.Equal(cash + credits, gameManagerSingleton.currency);
+		var gui = GameObject.Find("Game GUI").GetComponent<GameGUIScript>();
+		TestHost.Key(KeyCode.Escape);
+		Assert.True(gui.pauseMenu.enabled);
+		TestHost.Key(KeyCode.Escape);
+		Assert.False(gui.pauseMenu.enabled);
+		Assert.Empty(Host.Errors);
 
 		board.ShareRunResults();
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Cafe Racer Photos", "CafeRacerRun.jpg")));
 		menu.restartLevel();
 		TestHost.RunUntil(() => Application.loadedLevelName == "CanyonPass", 3f);
 		Assert.Equal("Endless", gm.gameMode);
-		TestHost.Load("Hospital");
+		Host.Run(1f);
+		TestHost.Press("Game GUI", "EndRun");
+		TestHost.RunUntil(() => Application.loadedLevelName == "Hospital", 3f);
+		Assert.Equal("Park Cafe", TestHost.Text("roomTitle").text);
 		GameObject.Find("HospitalMenu").GetComponent<HospitalScript>().MainMenu();
 		TestHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 5f);
+		TestHost.Load("Hospital");
+		TestHost.Key(KeyCode.Escape);
+		TestHost.Press("Game GUI", "MainMenu");
+		TestHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 1f);
 	}
 
 	[Theory]

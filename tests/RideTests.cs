@@ -1,4 +1,5 @@
 using System.Linq;
+using PlayFab;
 using UnityEngine;
 using Xunit;
 
@@ -113,6 +114,13 @@ public class RideTests
 		Assert.Equal(GamePlayerPrefs.GetFloat("TimeTrialDistance", 0f), GamePlayerPrefs.GetFloat("Scrambler(Clone)_KmRiden", 0f), 3);
 		Host.Frame();
 		Assert.Equal("Time Trial", TestHost.Text("roomTitle").text);
+		// The bike standing in the hospital runs no second clock and records no ghost over the run
+		var menu = GameObject.Find("HospitalMenu").GetComponent<HospitalScript>();
+		TestHost.RunUntil(() => !menu.buttonsDisabled, 8f);
+		string credits = TestHost.Text("totalCredits").text, ghost = PlayFabClientAPI.PlayerData(gm.playfabPlayerId)["ReplayTest"];
+		int cash = gameManagerSingleton.currency;
+		Host.Run(100f);
+		Assert.Equal((credits, cash, ghost), (TestHost.Text("totalCredits").text, gameManagerSingleton.currency, PlayFabClientAPI.PlayerData(gm.playfabPlayerId)["ReplayTest"]));
 	}
 
 	[Fact]
