@@ -52,8 +52,10 @@ public static partial class Scenes
 		box.AddComponent<MeshFilter>();
 		box.AddComponent<DeliveryBox>().boxes = new[] { new Mesh { name = "Box" }, new Mesh { name = "BoxOpen" } };
 		road.deliveryEndTile.SetActive(false);
-		// The ghost plays the saved points back linearly
-		Wire(new GameObject("ReplayGhost").AddComponent<ReplayController>()).rayWinterlich = false;
+		// The ghost bike starts at the rider's height and rides the saved points back
+		GameObject ghost = new GameObject("ReplayGhost");
+		ghost.transform.position = new Vector3(0, 0.5f, 10);
+		Wire(ghost.AddComponent<ReplayController>());
 		Scenery(gm);
 		new GameObject("CarManager").AddComponent<carManagerScript>();
 	}
@@ -191,6 +193,7 @@ public static partial class Scenes
 		Under(skeleton, "LegR");
 		Under(Under(Under(skeleton, "Spine"), "Chest"), "ChestBone").AddComponent<Rigidbody>().isKinematic = true;
 		GameObject head = Under(Under(body, "CameraRig"), "Head");
+		head.transform.localRotation = Quaternion.Euler(10, 0, 0);	// the rider looks a little down the road
 		head.AddComponent<lookAroundScript>().cameraContainerTransform = head.transform;
 		GameObject eyes = Under(head, "RidersEyes");
 		eyes.AddComponent<Camera>();

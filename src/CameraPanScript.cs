@@ -42,7 +42,7 @@ public class CameraPanScript : MonoBehaviour {
 		if (hoverY) {
 
 			cameraTransform.Translate(panSpeedX*multiplier, 
-			                          (-panSpeedY/2+Mathf.PingPong(Time.deltaTime,panSpeedY))*multiplier, 
+			                          (-panSpeedY/2+Mathf.PingPong(Time.time,panSpeedY))*multiplier, 
 			                          panSpeedZ*multiplier);
 
 		} 

@@ -710,11 +710,10 @@ public class GameGUIScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Gamepad keys are polled in FixedUpdate, where GetKeyDown/Up can be missed or repeated when
-    /// physics steps do not line up with frames; at timeScale 0 no FixedUpdate runs, so the pause
-    /// key does nothing while paused.
+    /// Gamepad keys are polled once a frame, so each GetKeyDown/Up is seen once, also while paused:
+    /// a key let go during the pause releases its control.
     /// </summary>
-    void FixedUpdate()
+    void LateUpdate()
     {
         if (slider)
         {

@@ -561,7 +561,7 @@ public class HighwayPathManager : MonoBehaviour {
 
             int respawnOtherWay = respawnOtherWayEnumerator;
 
-            if (respawnOtherWay == 7 || respawnOtherWay == 0 || respawnOtherWay == 1 || respawnOtherWay == 4 || respawnOtherWay == 6)
+            if (lanesEachWay == 1 || respawnOtherWay == 7 || respawnOtherWay == 0 || respawnOtherWay == 1 || respawnOtherWay == 4 || respawnOtherWay == 6)
             {
                 carControlScriptlane = 0;
 

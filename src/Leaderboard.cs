@@ -168,7 +168,7 @@ public class Leaderboard : MonoBehaviour {
 
         // ******* ENDLESS MODE ******************
         if (gameManagerSingleton.Instance.gameMode == "Endless") {
-            scoreText.text = "Score:" + Mathf.FloorToInt(GamePlayerPrefs.GetFloat("Score", 0f)).ToString("#,#");
+            scoreText.text = "Score:" + Mathf.FloorToInt(GamePlayerPrefs.GetFloat("Score", 0f)).ToString("#,0");
             if (!gameManagerSingleton.Instance.twoWay) {
                 highScoreText.text = Mathf.FloorToInt(GamePlayerPrefs.GetFloat("HighScore", 0f)).ToString("0");
             } else {
@@ -195,8 +195,8 @@ public class Leaderboard : MonoBehaviour {
 
         topAvgSpeed = GamePlayerPrefs.GetFloat(topAvgSpeedKey, 0f);
         // Average speed in distance units per hour: timeRiden is in seconds, so 12 km in 600 s
-        // gives 12 / 600 * 3600 = 72. A zero timeRiden divides by zero and yields infinity or NaN.
-        avgSpeed = (1f / timeRiden) * (60f * 60f) * distanceRiden;
+        // gives 12 / 600 * 3600 = 72. A run with no time ridden shows 0.
+        avgSpeed = timeRiden > 0f ? (1f / timeRiden) * (60f * 60f) * distanceRiden : 0f;
 
         if (units == "Km/h") {
             unitMultiplier = 1f;

@@ -151,6 +151,7 @@ public class MotorycleInputScript : MonoBehaviour {
         public bool lowside = false;
         public Transform cameraTransform;
         private Vector3 initialCameraPosition;
+        private Quaternion initialCameraRotation;
         private Vector3 activeCameraPosition;
         private Transform ridersEyesTransform;
         private Vector3 ridersEyesInitialTransformPosition;
@@ -365,6 +366,7 @@ public class MotorycleInputScript : MonoBehaviour {
                 mainCamera = ridersEyesTransform.GetComponent<Camera>();
                 bikeCamera = ridersEyesTransform.GetChild(0).gameObject;
                 initialCameraPosition = cameraTransform.localPosition;
+                initialCameraRotation = cameraTransform.localRotation;
                 steeringTransform = motorcycleBodyTransform.GetChild(2).transform.GetChild(0).transform.GetChild(1).transform.GetChild(0);
                 frontWheelTransform = steeringTransform.GetChild(2);
                 steeringOriginalRotation = steeringTransform.localRotation;
@@ -1025,8 +1027,8 @@ public class MotorycleInputScript : MonoBehaviour {
                                 lastposition = motorcycleTransformPosition;
                                 timeRiden = Time.time - startTime;
 
-                                // Time Trial ends after 90 seconds of ride time.
-                                if (gameManagerSingleton.Instance.gameMode == "TimeTrial" && timeRiden >= 90) {
+                                // Time Trial ends once, after 90 seconds of ride time.
+                                if (gameManagerSingleton.Instance.gameMode == "TimeTrial" && timeRiden >= 90 && gameManagerSingleton.Instance.gameLevel) {
                                         OutOfTime();
                                 }
 
@@ -1429,7 +1431,7 @@ public class MotorycleInputScript : MonoBehaviour {
                             	speed = speed + (acceleration * 0.015f * gearAccelerationMultiplier * Mathf.Pow(1F - speed/(topSpeed / 3.6f), 1.5f));
                        		wheelieAngle = wheelieAngle + wheelieLiftpercentage;
 
-                                        if (speed < topSpeed / 2) {
+                                        if (speed * 3.6f < topSpeed / 2) {
                                                 wheelieAngle = wheelieAngle + 0.05f;
                                         }
                             }
@@ -1441,15 +1443,14 @@ public class MotorycleInputScript : MonoBehaviour {
                 }
 
                 // When the rider is off the throttle or not in a wheelie, the front wheel drops 1
-                // degree per physics step, plus 0.4 more below two-thirds of topSpeed. Note that
-                // the km/h value is compared here against m/s speed.
+                // degree per physics step, plus 0.4 more below two-thirds of topSpeed.
                 if (!accelerating || !wheelie) {
                         lift = 0f;
                         
                         if (wheelieAngle > 0) {
                                 wheelieAngle= wheelieAngle -1;
                                 
-                                if (speed < topSpeed / 1.5f) {
+                                if (speed * 3.6f < topSpeed / 1.5f) {
                                         wheelieAngle= wheelieAngle -0.4f;
                                 }
                         }
@@ -1465,7 +1466,7 @@ public class MotorycleInputScript : MonoBehaviour {
 
                                         speed -= (brakePower/5);
                                 } else {
-                                        if (speed >= (topSpeed / 3)) {
+                                        if (speed * 3.6f >= (topSpeed / 3)) {
                         						speed = speed - brakePower;
                         						dive = 1f;
                         					} else if (speed >= 1) {
@@ -1667,13 +1668,12 @@ public class MotorycleInputScript : MonoBehaviour {
                 GamePlayerPrefs.SetInt(overtakesKey, overtakes);
                 GamePlayerPrefs.SetFloat("TimeTrialScore", score);
 
-                // A new Time Trial best raises the shared NewHighScore flag, while the non-best
-                // path clears a different key.
+                // A new Time Trial best raises the shared NewHighScore flag; otherwise it is cleared.
                 if (GamePlayerPrefs.GetFloat("TimeTrialHighScore", 0) < score) {
                         GamePlayerPrefs.SetFloat("TimeTrialHighScore", score);
                         GamePlayerPrefs.SetInt("NewHighScore", 1);
                 } else {
-                        GamePlayerPrefs.SetInt("NewTimeTrialHighScore", 0);
+                        GamePlayerPrefs.SetInt("NewHighScore", 0);
                 }
 
                 gameManagerSingleton.Instance.gameLevel = false;
@@ -1798,9 +1798,7 @@ public class MotorycleInputScript : MonoBehaviour {
                 activeCameraPosition = initialCameraPosition;
                 cameraTransform.localPosition = initialCameraPosition;
 
-                // This builds a rotation from the camera's initial position vector, as the code
-                // stands.
-                cameraTransform.localRotation = Quaternion.Euler(initialCameraPosition);
+                cameraTransform.localRotation = initialCameraRotation;
                 ridersEyesTransform.localPosition = ridersEyesInitialTransformPosition;
                 ridersEyesTransform.localRotation = ridersEyesInitialTransformRotation;
 

@@ -15,8 +15,8 @@ public class ReplayController : MonoBehaviour
     //MODULE ATTRIBUTES
     private bool catmullReplay = false;
     /// <summary>
-    /// When true, playback interpolates in Update between saved frames, and FixedUpdate does
-    /// nothing.
+    /// When true, Update records, or plays back interpolating between saved frames, and
+    /// FixedUpdate does nothing; when false, FixedUpdate records or picks the playback frames.
     /// </summary>
     public bool rayWinterlich = true;
     public int delay = 10;
@@ -114,6 +114,7 @@ public class ReplayController : MonoBehaviour
         }
         //replay variables
         replayer = gameObject.GetComponent<Transform>();
+        initialYpos = replayer.position.y;
         replayerCurrentPos = replayer.position;
         replayerCurrentRot = replayer.rotation;
         // Targets start at the current pose so playback holds still until data arrives.
@@ -233,7 +234,7 @@ public class ReplayController : MonoBehaviour
         if (!finished)
         {
 
-            if (isRecordingRun)
+            if (isRecordingRun && rayWinterlich)
             {
 
                 // The key is written before keyframe++, so keys run from r0 to r(maxKeyframe - 1).
@@ -265,11 +266,12 @@ public class ReplayController : MonoBehaviour
             {
                 if (rayWinterlich)
                 {
-                    if (Time.time > _timePerUpdate)
+                    // Once loaded, each 0.2 s leg ends by starting the next one, toward the next frame.
+                    if (hasData && Time.time > _lastUpdateTime + _timePerUpdate)
                     {
+                        RayPlayBack();
                         keyframe++;
                     }
-                    RayPlayBack();
                     // Fraction of the 0.2 s leg elapsed; e.g. 0.1 s after SetBikeInformation gives
                     // 0.5, halfway to the destination.
                     float pct = (Time.time - _lastUpdateTime) / _timePerUpdate;
@@ -304,7 +306,7 @@ public class ReplayController : MonoBehaviour
                     {
                         Debug.Log("aaaaa");
                         replayer.position = replayerTargetPos;
-                        replayer.rotation = Quaternion.Lerp(replayerTargetRot, replayerTargetRot, Time.deltaTime * replaySpeedMultiplier);
+                        replayer.rotation = Quaternion.Lerp(replayer.rotation, replayerTargetRot, Time.deltaTime * replaySpeedMultiplier);
                     }
 
                 }

@@ -113,13 +113,13 @@ public class StatsScript : MonoBehaviour
             }
             else
             {
-                // A bike not owned always shows the full "15.0".
+                // A bike not owned always shows the full break-in: "15.0", or "09.3" in miles.
                 if(runIn.activeSelf == false)
                     {
                         runIn.SetActive(true);
                     }
 
-                    runInValue.text = "15.0";
+                    runInValue.text = gameManagerSingleton.Instance.measuringUnitsText.text == "Km/h" ? "15.0" : (15 * 0.621371f).ToString("00.0");
             }
         }
 

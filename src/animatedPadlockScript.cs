@@ -11,9 +11,9 @@ public class animatedPadlockScript : MonoBehaviour
         // A random start frame keeps several padlocks out of step.
         currentFrame = Random.Range(0,padlockSprite.Length);
     }
-    void Start()
+    void OnEnable()
     {
-        // Advances every 0.2 s; Start runs once, so after OnDisable the animation does not resume.
+        // Advances every 0.2 s while enabled; OnDisable stops it.
         InvokeRepeating("NextFrame",0.0f,0.2f);
     }
     void OnDisable() 

@@ -66,8 +66,8 @@ if(Application.loadedLevelName == "PaintShop")
 
 
 if (zoomEnabled) {
-    radius = zoomSlider.value;
-    // The camera is placed on a sphere around the target at the slider's radius, keeping its
+    radius = 7.5f - zoomSlider.value;
+    // The camera is placed on a sphere around the target at the zoom's radius, keeping its
     // direction.
     cameraContainerTransform.position = (cameraContainerTransform.position - targetpos).normalized * radius + targetpos;
 }
@@ -126,10 +126,10 @@ ColorPickerScript.PresetPanelClose();
                 {
                     float value = -swipeValueY;
                     float currentAngle = cameraContainerTransform.eulerAngles.x;
-                    float desiredAngle = currentAngle + value;
-                    // A pitch step is dropped when the resulting angle falls in (90, 360) or (0,
-                    // 2), which keeps the map camera between about 2 and 90 degrees.
-                    if(90f < desiredAngle && desiredAngle < 360f || 0f < desiredAngle && desiredAngle < 2f)
+                    float desiredAngle = currentAngle + Time.deltaTime * value * YswipeMultiplier;
+                    // A pitch step is dropped when the resulting angle falls in (90, 360) or below
+                    // 2, which keeps the map camera between about 2 and 90 degrees.
+                    if(90f < desiredAngle && desiredAngle < 360f || desiredAngle < 2f)
                         value = 0;
                         
                     cameraContainerTransform.RotateAround(Vector3.zero, cameraContainerTransform.TransformDirection(Vector3.right), Time.deltaTime * value * YswipeMultiplier);
@@ -185,14 +185,13 @@ if(tiltenabled) //tilt the camera left and right
 // The last tilt is taken away before the new one is added, so the tilt is an offset and not an
 // added drift.
 targetOrientation = Quaternion.Euler(cameraContainerTransform.rotation.eulerAngles.x, (cameraContainerTransform.rotation.eulerAngles.y - previousTilt) + actualTilt, cameraContainerTransform.rotation.eulerAngles.z);
-cameraContainerTransform.rotation = Quaternion.Slerp(cameraContainerTransform.rotation, targetOrientation, Time.fixedDeltaTime * 10);
+cameraContainerTransform.rotation = Quaternion.Slerp(cameraContainerTransform.rotation, targetOrientation, Time.deltaTime * 10);
 previousTilt = actualTilt;
 }
 
 if (zoomEnabled) //zoom the camera
 {
-    // A larger slider value brings the camera closer; radius is 7.5 minus the slider. Start uses
-    // the slider value directly.
+    // A larger slider value brings the camera closer; radius is 7.5 minus the slider, as in Start.
     radius = 7.5f - zoomSlider.value;
     desiredPosition = (cameraContainerTransform.position - targetpos).normalized * radius + targetpos;
     cameraContainerTransform.position = Vector3.MoveTowards(cameraContainerTransform.position, desiredPosition, Time.deltaTime * 4);

@@ -46,10 +46,7 @@ public class carTooClose : MonoBehaviour {
 		
 		string tag = other.gameObject.tag;
 		
-		if (otherCarScript==null)
-		{
-			otherCarScript=other.gameObject.GetComponent<carControlScript>();
-		}
+		otherCarScript=other.gameObject.GetComponent<carControlScript>();
 		
 		if (tag=="car" && other.gameObject.name!=name && 
 		    otherCarScript.rightWay==mainCarScript.rightWay

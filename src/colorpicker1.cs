@@ -8,10 +8,14 @@ public class colorpicker1 : MonoBehaviour {
     public Texture2D colorPicker;
     public Color test;
     /// <summary>
-    /// The rect is set from screen size when the object is created and is not updated if the screen
+    /// The rect is set from screen size when the object wakes and is not updated if the screen
     /// size changes.
     /// </summary>
-    Rect colorPanelRect = new Rect(Screen.width * 0.015f, Screen.height * 0.1f, Screen.height * 0.6f, Screen.height * 0.6f);
+    Rect colorPanelRect;
+
+    void Awake(){
+        colorPanelRect = new Rect(Screen.width * 0.015f, Screen.height * 0.1f, Screen.height * 0.6f, Screen.height * 0.6f);
+    }
 
 
     void OnGUI(){

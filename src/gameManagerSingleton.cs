@@ -796,13 +796,13 @@ public class gameManagerSingleton : MonoBehaviour
 	public void GamepadBindingCanvasDisable()
 	{
 		GamepadBindingCanvas.enabled = false;
-		keys["key_accelerate"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_accelerate", KeyCode.JoystickButton16.ToString()));
-		keys["key_brake"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_brake", KeyCode.JoystickButton15.ToString()));
-		keys["key_lookLeft"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_lookLeft", KeyCode.JoystickButton19.ToString()));
-		keys["key_lookRight"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_lookRight", KeyCode.JoystickButton10.ToString()));
-		keys["key_horn"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_horn", KeyCode.JoystickButton17.ToString()));
-		keys["key_wheelie"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_wheelie", KeyCode.JoystickButton18.ToString()));
-		keys["key_pause"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_pause", KeyCode.JoystickButton11.ToString()));
+		keys["key_accelerate"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_accelerate", KeyCode.JoystickButton0.ToString()));
+		keys["key_brake"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_brake", KeyCode.JoystickButton2.ToString()));
+		keys["key_lookLeft"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_lookLeft", KeyCode.JoystickButton4.ToString()));
+		keys["key_lookRight"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_lookRight", KeyCode.JoystickButton5.ToString()));
+		keys["key_horn"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_horn", KeyCode.JoystickButton1.ToString()));
+		keys["key_wheelie"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_wheelie", KeyCode.JoystickButton3.ToString()));
+		keys["key_pause"] = (KeyCode) Enum.Parse(typeof (KeyCode), GamePlayerPrefs.GetString("key_pause", KeyCode.JoystickButton10.ToString()));
 
 		axis_horizontal = GamePlayerPrefs.GetString("axis_horizontal", "Horizontal");
 
@@ -1365,6 +1365,8 @@ public class gameManagerSingleton : MonoBehaviour
 			}
 		}, (error) => 
 		{
+			Debug.Log(error.GenerateErrorReport());
+			SetPlayFabSync(false);
 		});
 	}
 	
@@ -1646,7 +1648,7 @@ public class gameManagerSingleton : MonoBehaviour
 		SceneManager.LoadScene("MainMenu");
 	}
 	
-	private void Destroy()
+	private void OnDestroy()
 	{
 		Everyplay.RecordingStarted -= RecordingStarted;
 		Everyplay.RecordingStopped -= RecordingStopped;

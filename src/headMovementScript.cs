@@ -18,10 +18,11 @@ public class headMovementScript : MonoBehaviour {
 
 
 
-		// Turns 60 degrees per unit of x offset, so an offset of 0.5 gives 30 degrees.
+		// Each offset turns 60 degrees per unit, so an offset of 0.5 gives 30 degrees; as for the
+		// menu camera, z pitches, y turns and x rolls the head.
 		Quaternion headTurn=Quaternion.Euler(
-			temp.x * 60,
-			temp.x * 60,
+			temp.z * 60,
+			temp.y * 60,
 			temp.x * 60
 		);
 

@@ -30,22 +30,21 @@ public class lookAroundScript : MonoBehaviour {
             LookAhead();
         } else if (lookLeft) {
             lookAt = -lookAngle;
-            // Quaternion x and z components are passed as Euler angles; only the yaw is meant to
-            // change.
-            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.x, lookAt, cameraContainerInitialRotation.z);
+            // Only the yaw changes; pitch and roll stay the container's initial angles.
+            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.eulerAngles.x, lookAt, cameraContainerInitialRotation.eulerAngles.z);
         } else if (lookRight) {
             lookAt = lookAngle;
-            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.x, lookAt, cameraContainerInitialRotation.z);
+            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.eulerAngles.x, lookAt, cameraContainerInitialRotation.eulerAngles.z);
         } else if (autoCenter) {
             lookAt = 0;
-            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.x, lookAt, cameraContainerInitialRotation.z);
+            lookTarget = Quaternion.Euler(cameraContainerInitialRotation.eulerAngles.x, lookAt, cameraContainerInitialRotation.eulerAngles.z);
         } else if (!autoCenter) {
             // Without auto-centre the camera holds its current rotation when released.
             lookTarget = cameraContainerTransform.localRotation;
         }
 
-        // Uses fixedDeltaTime inside Update, so turn speed does not follow the frame rate.
-        cameraContainerTransform.localRotation = Quaternion.Slerp(cameraContainerTransform.localRotation, lookTarget, Time.fixedDeltaTime * lookSpeed);
+        // Eases by frame time, so the turn takes as long at any frame rate.
+        cameraContainerTransform.localRotation = Quaternion.Slerp(cameraContainerTransform.localRotation, lookTarget, Time.deltaTime * lookSpeed);
     }
 
     public void LookLeft() {

@@ -259,8 +259,9 @@ public class menuscript : MonoBehaviour
         }
         else
         {
-            int hrExtra = 23 - (int)difference.TotalHours;
-            int minExtra = 59 - (int)difference.Minutes;
+            // Counts down the two minutes to the reward.
+            int hrExtra = 0;
+            int minExtra = 1 - (int)difference.Minutes;
             int secExtra = 59 - (int)difference.Seconds;
             dailyRewardTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hrExtra, minExtra, secExtra);
         }
@@ -298,6 +299,7 @@ public class menuscript : MonoBehaviour
         gameManagerSingleton.Instance.gameMode = "FreeRide";
         gameManagerSingleton.Instance.twoWay = true;
         gameManagerSingleton.Instance.isRaining = false;
+        gameManagerSingleton.Instance.isSnowing = false;
         gameManagerSingleton.Instance.trackCashMultiplier = 1.2f;
         gameManagerSingleton.Instance.trackName = "City Madness";
         gameManagerSingleton.Instance.tightTrack = false;

@@ -138,8 +138,9 @@ public class stupidUmanLOD : MonoBehaviour
 
     public void Killed()
     {
-        // The animator goes off first so it no longer drives the bones, then the bodies turn
-        // non-kinematic and fall.
+        // The animator goes off first so it no longer drives the bones, and the distance check
+        // stops so it does not turn it back on; then the bodies turn non-kinematic and fall.
+        CancelInvoke();
         anim.enabled = false;
         Rigidbody rigidBody;
         foreach (Rigidbody boneRigidBody in boneRig)

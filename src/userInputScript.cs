@@ -21,8 +21,8 @@ public class userInputScript : MonoBehaviour
         // Compares against the squared tilt, so 0.02 is about 0.14 g.
         if (accVector.sqrMagnitude >= tiltThreshold)
         {
-            // The sideways step is per frame; the forward step is per second.
-            transform.Translate(accVector.x * sensitivity , 0f , 0f);
+            // Both the sideways and the forward steps are per second.
+            transform.Translate(accVector.x * sensitivity * Time.deltaTime , 0f , 0f);
         }
         transform.Translate(0, 0, speed *  Time.deltaTime);
     }

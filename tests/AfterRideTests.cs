@@ -106,7 +106,7 @@ public class AfterRideTests
 		TestHost.RunUntil(() => road.deliveryinitiated, 150f);
 		Assert.True(bike.distanceRiden > 3f);
 		float box = GameObject.Find("DeliveryBox").transform.position.z;
-		TestHost.RunUntil(() => bike.transform.position.z > box - 65f, 30f);
+		TestHost.RunUntil(() => bike.transform.position.z > box - 40f, 30f);
 		TestHost.Press("Game GUI", "AcceleratorRelease");
 		TestHost.Press("Game GUI", "BrakePress");
 		TestHost.RunUntil(() => gm.missionCompleted, 10f);
@@ -155,8 +155,22 @@ public class AfterRideTests
 		Host.Run(10f);
 		float z = ghost.position.z;
 		Assert.True(z > 50f);
+		Assert.Equal(0.5f, ghost.position.y, 3);
 		Host.Run(5f);
 		Assert.True(ghost.position.z > z);
+
+		// A run recorded in fixed steps is saved whole too
+		gm.replayRunRecord = true;
+		TestHost.Press("Game GUI", "restartLevel");
+		TestHost.RunUntil(() => GameObject.Find("ReplayGhost") == null, 5f);
+		recorder = GameObject.Find("MotorcycleControlPrefab").GetComponent<ReplayController>();
+		recorder.rayWinterlich = false;
+		Host.Run(0.2f);
+		TestHost.Press("Game GUI", "AcceleratorPress");
+		TestHost.RunUntil(() => recorder.timeOut, 25f);
+		Host.Frame();
+		Assert.Equal(199, JSON.Parse(PlayFabClientAPI.PlayerData(gm.playfabPlayerId)["ReplayTest"]).Count);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

@@ -50,7 +50,10 @@ public class PropsTests
 		Host.Tilt(0.3f);
 		Host.Run(1f);
 		Assert.True(Quaternion.Angle(Quaternion.identity, menuCamera.localRotation) > 5f);
-		Assert.True(Quaternion.Angle(Quaternion.identity, GameObject.Find("MenuRider").transform.rotation) > 1f);
+		// A sideways tilt rolls the rider's head, and only rolls it
+		Quaternion head = GameObject.Find("MenuRider").transform.rotation;
+		Assert.True(head.eulerAngles.z > 1f);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(0, 0, head.eulerAngles.z), head) < 0.1f);
 		Host.Tilt(0f);
 
 		TestHost.Load("ShowRoom");
@@ -67,23 +70,32 @@ public class PropsTests
 		TestHost.Load("MainMenu");
 		TestHost.Press("StartMenu", "CanyonTwoWayFR");
 		Host.Run(0.5f);
-		GameObject head = GameObject.Find("MotorcycleControlPrefab").transform.Find("WheeliePivot/Body/CameraRig/Head").gameObject;
-		Assert.Equal(200f, head.transform.GetChild(0).GetComponent<Camera>().layerCullDistances[8]);
+		Transform riderHead = GameObject.Find("MotorcycleControlPrefab").transform.Find("WheeliePivot/Body/CameraRig/Head");
+		Assert.Equal(200f, riderHead.GetChild(0).GetComponent<Camera>().layerCullDistances[8]);
+		// Looking aside turns the head and keeps it looking down the road as it started
+		Quaternion start = riderHead.localRotation;
 		TestHost.Press("Game GUI", "LookLeft");
 		Host.Run(1f);
-		Assert.InRange(head.transform.localEulerAngles.y, 300f, 340f);
+		Assert.InRange(riderHead.localEulerAngles.y, 300f, 340f);
+		Assert.InRange(riderHead.localEulerAngles.x, start.eulerAngles.x - 1f, start.eulerAngles.x + 1f);
 		TestHost.Press("Game GUI", "LookAhead");
 		Host.Run(2f);
-		Assert.True(Quaternion.Angle(Quaternion.identity, head.transform.localRotation) < 2f);
+		Assert.True(Quaternion.Angle(start, riderHead.localRotation) < 2f);
 
 		TestHost.Load("Serres");
 		Transform demo = GameObject.Find("DemoCamera").transform;
 		float z = demo.position.z;
 		Vector3 lens = demo.GetChild(0).localPosition;
 		Transform rider = GameObject.Find("DemoRider").transform;
+		// The camera pans ahead and hovers up and down about its height
+		var pan = demo.GetComponent<CameraPanScript>();
+		pan.hoverY = true;
+		pan.panSpeedY = 0.2f;
+		float y = demo.position.y;
 		Host.Tilt(0.5f);
 		Host.Run(1f);
 		Assert.True(demo.position.z > z);
+		Assert.InRange(demo.position.y, y - 0.5f, y + 0.5f);
 		Assert.NotEqual(lens, demo.GetChild(0).localPosition);
 		Assert.True(rider.position.x > 0f && rider.position.z > 0f);
 		Assert.False(GameObject.Find("DisableContainer") != null);
@@ -141,6 +153,9 @@ public class PropsTests
 		Assert.True(pedestrian.visible);
 		pedestrian.Killed();
 		Assert.False(npc.GetComponentInChildren<Rigidbody>().isKinematic);
+		// Near the bike the ragdoll stays: the animator is not turned back on
+		Host.Run(0.5f);
+		Assert.False(pedestrian.GetComponent<Animator>().enabled);
 		Assert.Empty(Host.Errors);
 	}
 }

@@ -80,10 +80,21 @@ public class RideTests
 		Assert.True(Quaternion.Angle(turned, axle.localRotation) > 1f);
 		Assert.Equal(car.rend.material.color, car.transform.Find("Visual/Body/Mesh/Trim").GetComponent<MeshRenderer>().material.color);
 
+		// A car keeps braking for the car ahead in its way while an oncoming one has come and gone
+		carControlScript follower = cars.First(c => c.rightWay), leader = cars.First(c => c.rightWay && c.name != follower.name), oncoming = cars.First(c => !c.rightWay);
+		GameObject tooClose = follower.transform.Find("TooClose").gameObject;
+		tooClose.SendMessage("OnTriggerEnter", leader.GetComponent<Collider>());
+		tooClose.SendMessage("OnTriggerEnter", oncoming.GetComponent<Collider>());
+		tooClose.SendMessage("OnTriggerExit", oncoming.GetComponent<Collider>());
+		tooClose.SendMessage("OnTriggerStay", leader.GetComponent<Collider>());
+		Assert.True(follower.isTooClose);
+
 		TestHost.Press("MotorcycleControlPrefab", "AcceleratorPress");
 		TestHost.RunUntil(() => road.spawnedTiles == 5, 40f);
 		Assert.Null(GameObject.Find("StartTile"));
 		Assert.Equal(5, Host.Objects().Count(o => o.activeSelf && o.GetComponent<HighwayPathScript>() != null));
+		// The tight road's oncoming cars, respawned ahead too, keep to its one lane
+		Assert.All(Host.Objects().Where(o => o.activeSelf && o.GetComponent<carControlScript>() != null && !o.GetComponent<carControlScript>().rightWay), o => Assert.Equal(0f, o.GetComponent<carControlScript>().lane));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -167,6 +178,26 @@ public class RideTests
 		Host.Run(0.5f);
 		Assert.True(bike.touchLeft);
 		Assert.True(bike.touchSliderValue < 0f);
+
+		// A pad's throttle let go during a pause is off after it
+		Host.SetJoysticks("Pad");
+		gm.SteeringInputButtonText.text = "GAMEPAD";
+		TestHost.Load("MainMenu");
+		TestHost.Press("StartMenu", "CanyonTwoWayFR");
+		Host.Run(0.5f);
+		bike = Bike();
+		Host.HoldKey(KeyCode.JoystickButton0);
+		Host.Run(2f);
+		Assert.True(bike.speed > 5f);
+		TestHost.Key(KeyCode.Escape);
+		Assert.Equal(0f, Time.timeScale);
+		Host.ReleaseKey(KeyCode.JoystickButton0);
+		Host.Frame();
+		TestHost.Key(KeyCode.Escape);
+		Assert.Equal(1f, Time.timeScale);
+		float paused = bike.speed;
+		Host.Run(1f);
+		Assert.True(bike.speed < paused);
 	}
 }
 
