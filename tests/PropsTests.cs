@@ -17,9 +17,7 @@ public class PropsTests
 		Transform stock = RideBike().transform.Find("Parts/Mirrors/Stock Mirrors");
 		Assert.Same(gm.mirrorBlankMat, stock.GetComponent<MeshRenderer>().material);
 
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CountryThreeFR");
-		Host.Run(0.5f);
+		RideTests.RideAgain("CountryThreeFR");
 		stock = RideBike().transform.Find("Parts/Mirrors/Stock Mirrors");
 		var mirror = stock.GetComponent<MirrorScript>();
 		Assert.Same(gm.mirrorRenderTextureMat, stock.GetComponent<MeshRenderer>().material);
@@ -31,9 +29,7 @@ public class PropsTests
 		gm.OptionsScreenEnable();
 		gm.mirrorToggle.isOn = false;
 		gm.OptionsScreenDisable();
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CountryThreeFR");
-		Host.Run(0.5f);
+		RideTests.RideAgain("CountryThreeFR");
 		Assert.Same(gm.mirrorBlankMat, RideBike().transform.Find("Parts/Mirrors/Stock Mirrors").GetComponent<MeshRenderer>().material);
 
 		var car = Host.Objects().First(o => o.activeSelf && o.GetComponent<carControlScript>() != null);
@@ -67,9 +63,7 @@ public class PropsTests
 		Assert.Equal(new Vector3(0, 2, -7), GameObject.Find("ShowRoomCamera").transform.position);
 		Screen.SetResolution(1920, 1080, true);
 
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideTests.RideAgain("CanyonTwoWayFR");
 		Transform riderHead = GameObject.Find("MotorcycleControlPrefab").transform.Find("WheeliePivot/Body/CameraRig/Head");
 		Assert.Equal(200f, riderHead.GetChild(0).GetComponent<Camera>().layerCullDistances[8]);
 		// Looking aside turns the head and keeps it looking down the road as it started

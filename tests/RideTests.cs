@@ -16,6 +16,14 @@ public class RideTests
 		return gm;
 	}
 
+	/// <summary>Back to the main menu and onto a track again, with the game's options as they stand.</summary>
+	internal static void RideAgain(string track)
+	{
+		TestHost.Load("MainMenu");
+		TestHost.Press("StartMenu", track);
+		Host.Run(0.5f);
+	}
+
 	[Fact]
 	public void ThrottleBrakeAndPauseDriveTheBikeAndLeavingSavesTheDistance()
 	{
@@ -144,9 +152,7 @@ public class RideTests
 		Assert.False(bike.WheelieButtonEnabled);
 		GameObject.Find("motoSpawner").transform.GetChild(0).GetComponent<motoStatsScript>().SaveDistance(15f);
 		gm.SteeringInputButtonText.text = "SLIDE";
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideAgain("CanyonTwoWayFR");
 		bike = Bike();
 		TestHost.Press("Game GUI", "AcceleratorPress");
 		TestHost.RunUntil(() => bike.WheelieButtonEnabled, 5f);
@@ -170,9 +176,7 @@ public class RideTests
 		Assert.Equal(0.4f, bike.tiltSliderValue);
 
 		gm.SteeringInputButtonText.text = "TOUCH";
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideAgain("CanyonTwoWayFR");
 		bike = Bike();
 		TestHost.Press("Game GUI", "TouchLeftPress");
 		Host.Run(0.5f);
@@ -182,9 +186,7 @@ public class RideTests
 		// A pad's throttle let go during a pause is off after it
 		Host.SetJoysticks("Pad");
 		gm.SteeringInputButtonText.text = "GAMEPAD";
-		TestHost.Load("MainMenu");
-		TestHost.Press("StartMenu", "CanyonTwoWayFR");
-		Host.Run(0.5f);
+		RideAgain("CanyonTwoWayFR");
 		bike = Bike();
 		Host.HoldKey(KeyCode.JoystickButton0);
 		Host.Run(2f);
