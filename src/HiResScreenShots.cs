@@ -31,7 +31,6 @@ public class HiResScreenShots : MonoBehaviour {
 	}
 
 	void Start(){
-		AudioSource audioS = GetComponent<AudioSource>();
 		gGUI = GameObject.FindGameObjectWithTag ("GUI");
 		gWaterMark = GameObject.FindGameObjectWithTag ("WaterMark");
 	}

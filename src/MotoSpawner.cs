@@ -197,10 +197,10 @@ public class MotoSpawner : MonoBehaviour
             }
 
             instantiated = true;
-            go = Instantiate(gameManagerSingleton.Instance.motorcycleList[selectedMotorcycle], transform.position, transform.rotation) as GameObject;
+            go = Instantiate(gameManagerSingleton.Instance.motorcycleList[selectedMotorcycle], transform.position, transform.rotation);
         }else{
             instantiated = true;
-            go = Instantiate(gameManagerSingleton.Instance.otherMotorcycleList[gameManagerSingleton.Instance.otherMotorcycle], transform.position, transform.rotation) as GameObject;
+            go = Instantiate(gameManagerSingleton.Instance.otherMotorcycleList[gameManagerSingleton.Instance.otherMotorcycle], transform.position, transform.rotation);
         }
 
         //making the chosen motorcycle a child of the spawn point gameobject
@@ -410,8 +410,7 @@ public class MotoSpawner : MonoBehaviour
         // Hue covers the full range, saturation 0.2 to 0.8 and brightness 0.3 to 0.7. This avoids
         // greys, near-white and near-black.
         var tmpColor = new HSBColor(UnityEngine.Random.value, 0.2f + UnityEngine.Random.value * 0.6f, 0.3f + UnityEngine.Random.value * 0.4f);
-        Color tmpRetval = tmpColor.ToColor();
-        return tmpRetval;
+        return tmpColor.ToColor();
     }
 
     //saving colors in player prefs

@@ -239,8 +239,6 @@ public class MotorycleInputScript : MonoBehaviour {
 
         private GameObject respawnCarDestroyer;
 
-        public MotorycleInputScript () {}
-
         void Awake () {
                 gameManagerSingleton.Instance.playerMotorcycle = this.gameObject;
                 motorcycleTransform = transform;
@@ -263,7 +261,7 @@ public class MotorycleInputScript : MonoBehaviour {
                 totalDistance = GamePlayerPrefs.GetFloat(totalDistanceKey, 0f);
 
                 if (hornEffectArea == null) {
-                        hornEffectArea = Instantiate(gameManagerSingleton.Instance.motorcycleHornContainer) as GameObject;
+                        hornEffectArea = Instantiate(gameManagerSingleton.Instance.motorcycleHornContainer);
                 }
                 
                 hornEffectTransform = hornEffectArea.transform;
@@ -436,7 +434,7 @@ public class MotorycleInputScript : MonoBehaviour {
         }
 
         private void CreateBikeDummy () {
-            bikeDummy = Instantiate(motorcycleBodyTransform.gameObject) as GameObject;
+            bikeDummy = Instantiate(motorcycleBodyTransform.gameObject);
             // The dummy's stats script is disabled so the clone does not run bike logic. Its
             // steering is found a moment later, after instantiation settles.
             bikeDummy.transform.GetChild(2).transform.GetChild(0).GetComponent<motoStatsScript>().enabled = false;
@@ -455,7 +453,7 @@ public class MotorycleInputScript : MonoBehaviour {
         }
 
         private void CreateRagdollDummy () {
-            ragdollDummy = Instantiate(ragdoll) as GameObject;
+            ragdollDummy = Instantiate(ragdoll);
             ragdollDummyRBChest = ragdollDummy.transform.GetChild(1).transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Rigidbody>();
             ragdollDummy.SetActive(false);
         }
@@ -1223,10 +1221,8 @@ public class MotorycleInputScript : MonoBehaviour {
                                 motorcycleBodyTransform.localRotation = Quaternion.Slerp(motorcycleBodyTransform.localRotation, bikeLeanTarget, Time.deltaTime * smooth);
 
                                 visualSteeringY = 0f;
-                                nonSigmoidSteeringAngle = 1;
                                 // The visible bar turn shrinks as speed rises and reverses past 20
-                                // m/s, then clamps at -20. The preceding assignment of 1 has no
-                                // effect.
+                                // m/s, then clamps at -20.
                                 nonSigmoidSteeringAngle = Mathf.Clamp(20 - speed, -20, 20);
 
                                 if (wheelie) {

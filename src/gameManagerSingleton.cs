@@ -488,7 +488,7 @@ public class gameManagerSingleton : MonoBehaviour
 			for(int i = 0; i < motorcycleList.Length; i++)
 			{
 				customizationDataJson = new PlayFab.Json.JsonObject();
-				GameObject checkingMoto = (GameObject) Instantiate(motorcycleList[i].gameObject);
+				GameObject checkingMoto = Instantiate(motorcycleList[i]);
 				checkingMoto.SetActive(true);
 				motoStatsScript checkingMotoStatsScript = checkingMoto.GetComponent<motoStatsScript>();
 				checkingMotoStatsScript.CheckMotoPartsForPossibleChanges();
@@ -2127,7 +2127,7 @@ public class gameManagerSingleton : MonoBehaviour
 		for(int i = 0; i < amount; i++)
 		{
 			int randomNPC = UnityEngine.Random.Range(0, NPCPrefabs.Length);
-			npcs.Push((GameObject) Instantiate(NPCPrefabs[randomNPC]));
+			npcs.Push(Instantiate(NPCPrefabs[randomNPC]));
 			npcs.Peek().name = "npc_" + i.ToString();
 			npcs.Peek().transform.root.gameObject.SetActive(false);
 		}
@@ -2138,7 +2138,7 @@ public class gameManagerSingleton : MonoBehaviour
 		for(int i = 0; i < amount; i++)
 		{
 			int randomCar = UnityEngine.Random.Range(0, ParkedCarPrefabs.Length);
-			parkedCars.Push((GameObject) Instantiate(ParkedCarPrefabs[randomCar]));
+			parkedCars.Push(Instantiate(ParkedCarPrefabs[randomCar]));
 			
 			parkedCars.Peek().name = "ParkedCar_" + i.ToString();
 			parkedCars.Peek().transform.root.gameObject.SetActive(false);

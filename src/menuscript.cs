@@ -261,8 +261,8 @@ public class menuscript : MonoBehaviour
         {
             // Counts down the two minutes to the reward.
             int hrExtra = 0;
-            int minExtra = 1 - (int)difference.Minutes;
-            int secExtra = 59 - (int)difference.Seconds;
+            int minExtra = 1 - difference.Minutes;
+            int secExtra = 59 - difference.Seconds;
             dailyRewardTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hrExtra, minExtra, secExtra);
         }
 

@@ -142,11 +142,9 @@ public class stupidUmanLOD : MonoBehaviour
         // stops so it does not turn it back on; then the bodies turn non-kinematic and fall.
         CancelInvoke();
         anim.enabled = false;
-        Rigidbody rigidBody;
         foreach (Rigidbody boneRigidBody in boneRig)
         {
-            rigidBody = (Rigidbody)boneRigidBody;
-            rigidBody.isKinematic = false;
+            boneRigidBody.isKinematic = false;
         }
     }
 }

@@ -426,8 +426,7 @@ public class upgraderScript : MonoBehaviour {
 		GetUpgradeStats ();
 		CategoryText ();
 		// Tells the bike to re-read parts so the reset level takes effect on the displayed bike.
-		motoStatsScript a = moto.transform.GetChild (0).GetComponent<motoStatsScript> ();
-		a.SendMessage ("MotoPartsCheck");
+		moto.transform.GetChild (0).GetComponent<motoStatsScript> ().SendMessage ("MotoPartsCheck");
 	}
 
 	public void UpgradeSelectedCategory () {
@@ -445,8 +444,7 @@ public class upgraderScript : MonoBehaviour {
 			GetUpgradeStats ();
 			// The price is recalculated for the next stage before the bike re-checks its parts.
 			CategoryText ();
-			motoStatsScript a = moto.transform.GetChild (0).GetComponent<motoStatsScript> ();
-			a.SendMessage ("MotoPartsCheck");
+			moto.transform.GetChild (0).GetComponent<motoStatsScript> ().SendMessage ("MotoPartsCheck");
 			gameManagerSingleton.Instance.MenuClick();
 		} else {
 			// With the price above the cash this shows a positive amount; when the block was the
