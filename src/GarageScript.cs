@@ -76,10 +76,10 @@ public class GarageScript : MonoBehaviour {
 	}
 
 	public void SelectMotorcycle(){
-		StartCoroutine(BelayedOwnershipCheck ());
+		StartCoroutine(DelayedOwnershipCheck ());
 	}
 
-	IEnumerator BelayedOwnershipCheck(){
+	IEnumerator DelayedOwnershipCheck(){
 		// Waits 0.1 s before reading the spawner's first child, so ownership is checked on the
 		// model shown at that point.
 		yield return new WaitForSeconds(0.1f);

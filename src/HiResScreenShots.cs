@@ -24,9 +24,9 @@ public class HiResScreenShots : MonoBehaviour {
 	/// <summary>
 	/// Writes under Application.dataPath, not persistentDataPath.
 	/// </summary>
-	public static string ScreenShotName2(string name1, string name2) {
+	public static string ScreenShotName2(string width, string height) {
 		return string.Format("{0}/screen_{1}x{2}_{3}.png", 
-		                     Application.dataPath, name1, name2, 
+		                     Application.dataPath, width, height, 
 		                     System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
 	}
 

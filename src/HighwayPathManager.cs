@@ -198,15 +198,15 @@ public class HighwayPathManager : MonoBehaviour {
             highwayStraightTiles.Peek().GetComponent<HighwayPathScript>().tileID = totalTiles;
             totalTiles += 1;
 
-            int ramdomLeftTurnTile = Random.Range(1, 3);
-            int ramdomRightTurnTile = Random.Range(3, 5);
+            int randomLeftTurnTile = Random.Range(1, 3);
+            int randomRightTurnTile = Random.Range(3, 5);
 
-            highwayLeftTiles.Push(Instantiate(tilePrefabs[ramdomLeftTurnTile]));
+            highwayLeftTiles.Push(Instantiate(tilePrefabs[randomLeftTurnTile]));
             highwayLeftTiles.Peek().SetActive(false);
             highwayLeftTiles.Peek().GetComponent<HighwayPathScript>().tileID = totalTiles;
             totalTiles += 1;
  
-            highwayRightTiles.Push(Instantiate(tilePrefabs[ramdomRightTurnTile]));
+            highwayRightTiles.Push(Instantiate(tilePrefabs[randomRightTurnTile]));
             highwayRightTiles.Peek().SetActive(false);
             highwayRightTiles.Peek().GetComponent<HighwayPathScript>().tileID = totalTiles;
             totalTiles += 1;
@@ -292,31 +292,31 @@ public class HighwayPathManager : MonoBehaviour {
         {
             if (randomTile == 2 || randomTile == 3)
             {
-                int oneToFive = Random.Range(2, 6);
-                if (oneToFive < 4)
+                int replacementTile = Random.Range(2, 6);
+                if (replacementTile < 4)
                 {
                     randomTile = 0;
                 }
                 else {
-                    randomTile = oneToFive;
+                    randomTile = replacementTile;
                 }
             }
             else if (randomTile == 4 || randomTile == 5)
             {
-                int oneToFive = Random.Range(0, 4);
-                if (oneToFive < 2)
+                int replacementTile = Random.Range(0, 4);
+                if (replacementTile < 2)
                 {
                     randomTile = 0;
                 }
                 else
                 {
-                    randomTile = oneToFive;
+                    randomTile = replacementTile;
                 }
             }
             else if (randomTile == 0)
             {
-                int oneToFive = Random.Range(2, 6);
-                randomTile = oneToFive;
+                int replacementTile = Random.Range(2, 6);
+                randomTile = replacementTile;
             }
         }
 
@@ -395,7 +395,7 @@ public class HighwayPathManager : MonoBehaviour {
     {
         // Same-way spawn points are the children of child 1, used by index j, so a tile needs at
         // least carsToSpawn of them.
-        Transform carTransFrom = carSpawnPosition.transform.GetChild(1).transform;
+        Transform carSpawnPoints = carSpawnPosition.transform.GetChild(1).transform;
 
         // Extras are dropped if the total would exceed 9 on two-way or 12 on one-way roads, and
         // always on the tight track.
@@ -456,7 +456,7 @@ public class HighwayPathManager : MonoBehaviour {
             Transform CarTransform = car.transform;
 
 
-            Transform transformToSpawn = carTransFrom.GetChild(j);
+            Transform transformToSpawn = carSpawnPoints.GetChild(j);
             car.SetActive(true);
             CarTransform.position = transformToSpawn.position;
             CarTransform.rotation = transformToSpawn.rotation;
@@ -480,7 +480,7 @@ public class HighwayPathManager : MonoBehaviour {
     /// </summary>
     public void SpawnOtherWayCars(GameObject carSpawnPosition, int extraCars)
     {
-        Transform carTransFrom = carSpawnPosition.transform.GetChild(2).transform;
+        Transform carSpawnPoints = carSpawnPosition.transform.GetChild(2).transform;
         carsLeftInStack = cars.Count;
 
         if ( carDensity + extraCars > 9 )
@@ -515,7 +515,7 @@ public class HighwayPathManager : MonoBehaviour {
             Transform CarTransform = car.transform;
 
 
-            Transform transformToSpawn = carTransFrom.GetChild(j);
+            Transform transformToSpawn = carSpawnPoints.GetChild(j);
             car.SetActive(true);
             CarTransform.position = transformToSpawn.position;
             CarTransform.rotation = transformToSpawn.rotation;
@@ -557,7 +557,7 @@ public class HighwayPathManager : MonoBehaviour {
         {
 
             // Uses the newest piece, ahead of the rider.
-            Transform carTransFrom = currentTile.transform.GetChild(2).transform;
+            Transform carSpawnPoints = currentTile.transform.GetChild(2).transform;
 
             int respawnOtherWay = respawnOtherWayEnumerator;
 
@@ -576,7 +576,7 @@ public class HighwayPathManager : MonoBehaviour {
             Transform CarTransform = car.transform;
 
 
-            Transform transformToSpawn = carTransFrom.GetChild(respawnOtherWay);
+            Transform transformToSpawn = carSpawnPoints.GetChild(respawnOtherWay);
             car.SetActive(true);
             CarTransform.position = transformToSpawn.position;
             CarTransform.rotation = transformToSpawn.rotation;

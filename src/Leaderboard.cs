@@ -118,7 +118,7 @@ public class Leaderboard : MonoBehaviour {
     Vector3 targetTVPanelTransform;
     float initialTVPanelSpot;
 
-    Vector3 init;
+    Vector3 tvPanelInit;
 
     public GameObject runStatsPanel;
     Vector3 targetRunStatsTransform;
@@ -448,8 +448,8 @@ public class Leaderboard : MonoBehaviour {
             targetTVPanelTransform = tvPanel.GetComponent<RectTransform>().localPosition;
             // Starts 1000 units left of its laid-out spot, mirroring the run-stats panel.
             initialTVPanelSpot = targetTVPanelTransform.x - 1000f;
-            init = new Vector3(initialTVPanelSpot, targetTVPanelTransform.y, targetTVPanelTransform.z);
-            tvPanel.GetComponent<RectTransform>().localPosition = init;
+            tvPanelInit = new Vector3(initialTVPanelSpot, targetTVPanelTransform.y, targetTVPanelTransform.z);
+            tvPanel.GetComponent<RectTransform>().localPosition = tvPanelInit;
         } else {
             tvPanel.SetActive(false);
         }

@@ -171,8 +171,8 @@ public class MotoSpawner : MonoBehaviour
     private void ChangeMotorcycle()
     {
         //destroying the current child of the spawn point gameobject
-        foreach (Transform mop in transform)
-            Destroy(mop.gameObject);
+        foreach (Transform child in transform)
+            Destroy(child.gameObject);
 
         if(!gameManagerSingleton.Instance.otherMotorcycleSelect){
             // Random choice applies when either this spawner or the mission asks for a random

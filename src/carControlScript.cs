@@ -258,8 +258,8 @@ public class carControlScript : MonoBehaviour {
 	}
 
 	void SetColor(){
-		int a = Random.Range(0,gameManagerSingleton.Instance.carMaterials.Length);
-		rend.material = gameManagerSingleton.Instance.carMaterials[a];
+		int materialIndex = Random.Range(0,gameManagerSingleton.Instance.carMaterials.Length);
+		rend.material = gameManagerSingleton.Instance.carMaterials[materialIndex];
 	}
 
 	void SetColorOld(){

@@ -1672,23 +1672,23 @@ public class gameManagerSingleton : MonoBehaviour
 	{
 		if(Mathf.FloorToInt (GamePlayerPrefs.GetFloat("TotalDistance", 0f)) > lastGlobalKmReward)
 		{
-			int totalCash = Mathf.FloorToInt (GamePlayerPrefs.GetFloat("TotalDistance", 0f));
+			int totalKm = Mathf.FloorToInt (GamePlayerPrefs.GetFloat("TotalDistance", 0f));
 			int rewardCash = 0;
 			int nextReward = 0;
 
-			if(totalCash > 10 && lastGlobalKmReward == 0)
+			if(totalKm > 10 && lastGlobalKmReward == 0)
 			{
 				rewardCash +=500;
 				lastGlobalKmReward = 10;
 				nextReward = 50;
 			}
-			if(totalCash > 50 && lastGlobalKmReward < 50)
+			if(totalKm > 50 && lastGlobalKmReward < 50)
 			{
 				rewardCash +=500;
 				lastGlobalKmReward = 50;
 				nextReward = 100;
 			}
-			if(totalCash > lastGlobalKmReward + 50 && totalCash > 100)
+			if(totalKm > lastGlobalKmReward + 50 && totalKm > 100)
 			{
 				rewardCash +=500;
 				lastGlobalKmReward += 50;
@@ -3511,13 +3511,13 @@ public class gameManagerSingleton : MonoBehaviour
 	
 	private bool CheckPackageAppIsPresent(string package)
 	{
-		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 
 		AndroidJavaObject appList = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
-		int num = appList.Call<int>("size");
-		for (int i = 0; i < num; i++) 
+		int packageCount = appList.Call<int>("size");
+		for (int i = 0; i < packageCount; i++) 
 		{
 			AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get",i);
 			string packageNew = appInfo.Get<string>("packageName");

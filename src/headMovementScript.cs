@@ -10,20 +10,20 @@ public class headMovementScript : MonoBehaviour {
 	}
 	void Update(){
 
-		Vector3 temp;
+		Vector3 tilt;
 
-		temp=new Vector3(Input.acceleration.x,Input.acceleration.y,-1 * Input.acceleration.z);
+		tilt=new Vector3(Input.acceleration.x,Input.acceleration.y,-1 * Input.acceleration.z);
 
-		temp=temp - defaultAcceleration;
+		tilt=tilt - defaultAcceleration;
 
 
 
 		// Each offset turns 60 degrees per unit, so an offset of 0.5 gives 30 degrees; as for the
 		// menu camera, z pitches, y turns and x rolls the head.
 		Quaternion headTurn=Quaternion.Euler(
-			temp.z * 60,
-			temp.y * 60,
-			temp.x * 60
+			tilt.z * 60,
+			tilt.y * 60,
+			tilt.x * 60
 		);
 
 		// Using deltaTime as the factor eases the head toward the target instead of snapping to

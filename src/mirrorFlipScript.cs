@@ -14,11 +14,11 @@ public class mirrorFlipScript : MonoBehaviour
         carDimensions = transform.parent.GetChild(0).transform.GetChild(0).gameObject.GetComponent<MeshFilter>().mesh.bounds.size;
 
 
-        BoxCollider scaleZ = this.gameObject.GetComponent<BoxCollider>();
+        BoxCollider triggerBox = this.gameObject.GetComponent<BoxCollider>();
         // Box is 0.5 wider than the mesh, and its z uses the mesh y size minus 1.5, matching the
         // mesh's rotated axes.
-        scaleZ.size = new Vector3(carDimensions.x + .5f, 
-            scaleZ.size.y, carDimensions.y - 1.5f);
+        triggerBox.size = new Vector3(carDimensions.x + .5f, 
+            triggerBox.size.y, carDimensions.y - 1.5f);
     }
     private void OnTriggerEnter(Collider other)
     {

@@ -66,7 +66,7 @@ public class upgraderScript : MonoBehaviour {
 	public GameObject lowCenterCamera;
 	public GameObject tyreCamera;
 	public GameObject tankCamera;
-	private GameObject cashedCamera;
+	private GameObject cachedCamera;
 
 	public GameObject leftCustomizeArrow;
 	private Button leftArrowButton;
@@ -187,10 +187,10 @@ public class upgraderScript : MonoBehaviour {
 		// customizeCamera is already active goes back to the remembered camera, which is empty if
 		// nothing was stored yet.
 		if (activeCamera != customizeCamera) {//caches current camera and switches back when other cameras are defined
-			cashedCamera = activeCamera;
+			cachedCamera = activeCamera;
 			CameraSelect (customizeCamera);
 		} else {
-			CameraSelect (cashedCamera);
+			CameraSelect (cachedCamera);
 		}
 	}
 
