@@ -303,9 +303,9 @@ public class menuscript : MonoBehaviour
         gameManagerSingleton.Instance.trackCashMultiplier = 1.2f;
         gameManagerSingleton.Instance.trackName = "City Madness";
         gameManagerSingleton.Instance.tightTrack = false;
-        gameManagerSingleton.Instance.trackLevelID = 15;
+        gameManagerSingleton.Instance.trackLevelID = (int)GAMELEVELS.FreeRide;
         // trackLevelID matches the build index passed to LoadScene.
-        SceneManager.LoadScene(15);
+        SceneManager.LoadScene((int)GAMELEVELS.FreeRide);
     }
     public void CountryThreeFR()
     {
@@ -346,8 +346,8 @@ public class menuscript : MonoBehaviour
         gameManagerSingleton.Instance.trackCashMultiplier = 1f;
         gameManagerSingleton.Instance.trackName = "Country Plains";
         gameManagerSingleton.Instance.tightTrack = false;
-        gameManagerSingleton.Instance.trackLevelID = 16;
-        SceneManager.LoadScene(16);
+        gameManagerSingleton.Instance.trackLevelID = (int)GAMELEVELS.Mission;
+        SceneManager.LoadScene((int)GAMELEVELS.Mission);
     }
     public void ExitPress()
     {
