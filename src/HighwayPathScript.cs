@@ -55,13 +55,13 @@ public class HighwayPathScript : MonoBehaviour {
                 tileAngle = 90;
                 break;
             case "LeftTurnTileLOD(Clone)":
-                tileAngle = (-90);
+                tileAngle = -90;
                 break;
             case "HalfRightTurnTileLOD(Clone)":
                 tileAngle = 45;
                 break;
             case "HalfLeftTurnTileLOD(Clone)":
-                tileAngle = (-45);
+                tileAngle = -45;
                 break;
         }
         // Zero means "not entered", so the first tile gets a tiny nonzero time to start the Update

@@ -38,7 +38,6 @@ public class Leaderboard : MonoBehaviour {
     public float trackAndCrMultiplier = 1f; // used across Leaderboard script
 
     // DISTANCE STATS *************************************
-    // Distance Stats *************************************
     public float topDistance = 0f;
     public Text topDistanceTextActual;
 
@@ -53,7 +52,6 @@ public class Leaderboard : MonoBehaviour {
     bool highScore;
 
     // TIME STATS *****************************************
-    // Time Stats *****************************************
     public float timeRiden = 0f;
     public float timeRidenHigh = 0f;
     public Text timeRidenHighTextActual;

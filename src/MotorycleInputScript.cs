@@ -1508,9 +1508,8 @@ public class MotorycleInputScript : MonoBehaviour {
                         wheelieAngle = 0;
                 }
 
-        	// When the game is frozen (timeScale 0) the engine and intake loops are stopped, and
-        	// EngineSound resumes them through soundDisabled only when play restarts... it does
-        	// not: soundDisabled is only true on the very first call.
+        	// When the game is frozen (timeScale 0) the engine and intake loops are stopped.
+        	// EngineSound does not restart them, since soundDisabled is only true on its first call.
         	if (Time.timeScale != 0) {
                         EngineSound();
                 } else if (audioS.isPlaying || intake.isPlaying) {
@@ -1548,8 +1547,7 @@ public class MotorycleInputScript : MonoBehaviour {
      		for (int i = 1; i < gears + 1; i++) {
      			// The first gear whose top (i*gearRange + 20 km/h) is above the current speed is
      			// selected. Example: topSpeed 220, 6 gears gives gearRange 38.3, so 90 km/h picks
-     			// gear 3 (134.9 > 90), since gear 2's top of 96.7 is also above 90... gear 2 is
-     			// chosen, because the loop breaks on the first match.
+     			// gear 2, whose top is 96.7.
      			if (i*gearRange + 20f > speed*3.6f) {
      				currentGear = i;
      				break;

@@ -151,7 +151,7 @@ public class carControlScript : MonoBehaviour {
 		laneCheckerContainer = GameObject.Find("LaneCheckerContainer");
 		if(laneCheckerContainer == null){
 			laneCheckerContainer = Instantiate(gameManagerSingleton.Instance.laneCheckerContainer);
-			(laneCheckerContainer).name = "LaneCheckerContainer";
+			laneCheckerContainer.name = "LaneCheckerContainer";
 		}
 
 		currentChanginglane = lane;
@@ -177,7 +177,7 @@ public class carControlScript : MonoBehaviour {
 		carWidth = carMesh.mesh.bounds.size.x;
 
 		laneChecker = Instantiate(gameManagerSingleton.Instance.laneChecker); 
-		(laneChecker).name = gameObject.name + " LaneChecker";
+		laneChecker.name = gameObject.name + " LaneChecker";
 		laneCheckerTransform = laneChecker.transform;
 		laneCheckerTransform.parent = laneCheckerContainer.transform;
 		// The checker is the car's width and 1.5 times its length, so it also covers a gap ahead
@@ -430,7 +430,7 @@ public class carControlScript : MonoBehaviour {
 		yield return new WaitForSeconds(0.05f);
 		if(!turningLeft && !turningRight){
 			turning = false;
-			// The turn's duration is added to pausedTime, so the sway phase at 886 resumes where
+			// The turn's duration is added to pausedTime, so the sway phase in Update resumes where
 			// it stopped instead of jumping.
 			pausedTime += Time.time - startPausedTime;
 		}
