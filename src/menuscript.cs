@@ -211,9 +211,9 @@ public class menuscript : MonoBehaviour
     /// <summary>
     /// Only hours, minutes and seconds are shown, so spans of a day or more drop the day part.
     /// </summary>
-    public string GetRemainingTime(double x)
+    public string GetRemainingTime(double milliseconds)
     {
-            TimeSpan t = TimeSpan.FromMilliseconds(x);
+            TimeSpan t = TimeSpan.FromMilliseconds(milliseconds);
             Timeformat = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
             return Timeformat;
     }
