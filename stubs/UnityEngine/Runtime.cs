@@ -140,9 +140,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (value == null || loadedFrom != path())
+				string current = path();
+				if (value == null || loadedFrom != current)
 				{
-					loadedFrom = path();
+					loadedFrom = current;
 					value = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<T>(File.ReadAllText(loadedFrom)) : new T();
 				}
 				return value;
